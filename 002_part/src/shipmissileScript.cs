@@ -1,0 +1,8 @@
+/*
+ * Declares a MonoBehaviour named shipmissileScript that adds no fields or behaviour.
+ */
+using UnityEngine;
+
+public class shipmissileScript : MonoBehaviour {
+	
+}
