@@ -570,8 +570,8 @@ public class GameManager : Photon.MonoBehaviour
 			forwardSpeed = 150f;
 			rotateSpeed = 20f;
 			diveSpeed = 100f;
-			player.transform.GetComponent<HoverStabilizer>().stability = 22f;
-			player.transform.GetComponent<HoverStabilizer>().speed = 133f;
+			player.transform.GetComponent<ShipStabilzer>().stability = 22f;
+			player.transform.GetComponent<ShipStabilzer>().speed = 133f;
 			player.GetComponent<Rigidbody>().mass = 2000;	
 			player.GetComponent<Rigidbody>().drag = 0.6f;
 			torpedoCoolDown = 0.6f;
@@ -588,8 +588,8 @@ public class GameManager : Photon.MonoBehaviour
 			player.GetComponent<Rigidbody>().mass = 1500;	
 			player.GetComponent<Rigidbody>().drag = 0.5f;
 			torpedoCoolDown = 0.3f;
-			player.transform.GetComponent<HoverStabilizer>().stability = 44f;
-			player.transform.GetComponent<HoverStabilizer>().speed = 133f;
+			player.transform.GetComponent<ShipStabilzer>().stability = 44f;
+			player.transform.GetComponent<ShipStabilzer>().speed = 133f;
 			break;
 		
 		case 6:
@@ -627,7 +627,7 @@ public class GameManager : Photon.MonoBehaviour
 			PlayerManager.instance.initLocalPlayerProperies();
 			PlayerManager.instance.player = player;
 			
-			player.GetComponent<HoverStabilizer>().enabled = true;
+			player.GetComponent<ShipStabilzer>().enabled = true;
 			
 			player.GetComponent<Rigidbody>().useGravity = false;
 			player.GetComponent<Rigidbody>().isKinematic = false;
@@ -2171,7 +2171,7 @@ public class GameManager : Photon.MonoBehaviour
 	private void testDead()
 	{
 		gameState="dying";
-		player.GetComponent<HoverStabilizer>().enabled = false;
+		player.GetComponent<ShipStabilzer>().enabled = false;
 		player.GetComponent<subWakes>().enabled = false;
 		
 		Physics.gravity = new Vector3(-0.1f, -1f, 0);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class patrolSub : MonoBehaviour {
 
-	private	MissileManager 		missilemanager;
+	private	MissileMan 		missilemanager;
 
 	public	GameObject			subFirePointLeft;
 	

@@ -12,7 +12,7 @@ public class shipMovement : MonoBehaviour
 	private GameObject[] enemies;
 	private GameObject tMin;
 	private Vector3 v;
-	private MissileManager missilemanager;
+	private MissileMan missilemanager;
 	private GameObject target;
 	private bool fired;
 	private float checkEnemiesTime=1.0f;
@@ -37,7 +37,7 @@ public class shipMovement : MonoBehaviour
 	void Start () 
 	{
 		v = transform.position - center.position;
-		missilemanager = FindObjectOfType<MissileManager>();
+		missilemanager = FindObjectOfType<MissileMan>();
 		target = null;
 	}
 
