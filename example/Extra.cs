@@ -89,7 +89,9 @@ namespace Example
 			Body(cargo, 5000f, false, true);
 			Box(cargo, 8f, 6f, 40f);
 			ship_Cargo sc = cargo.AddComponent<ship_Cargo>();
-			sc.center = shipMid.transform; sc.speed = 2f; sc.isMoving = true;
+			GameObject cargoMid = Make("cargoCentre");
+			cargoMid.transform.position = V(-80f, 0f, -150f);
+			sc.center = cargoMid.transform; sc.speed = 2f; sc.isMoving = true;
 			sc.chimneySmoke = Prop("chimneySmoke", cargo.transform, V(0f, 8f, 0f), typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			sc.model = Prop("cargoModel", cargo.transform, Vector3.zero);
 			sc.destroyedTexture = new Texture { name = "cargoDestroyed" };

@@ -38,7 +38,7 @@ namespace Example
 			GameObject deadMarker = Make("deadMarker");
 			for (int i = 0; i < 4; i++)
 			{
-				GameObject crate = Prop(i == 3 ? "goldcrate1" : "crate" + (i + 1), null, V(i % 2 == 0 ? 240f : -240f, 0f, i < 2 ? 240f : -240f));
+				GameObject crate = Prop(i == 3 ? "goldcrate1" : "crate" + (i + 1), null, V(i % 2 == 0 ? 250f : -250f, 0f, i < 2 ? 250f : -250f));
 				crate.layer = 19;
 				Box(crate, 3f, 3f, 3f);
 				salvage sv = crate.AddComponent<salvage>();
@@ -156,7 +156,7 @@ namespace Example
 			{
 				float a = i * Mathf.PI / 2f;
 				destroyers[i] = Ship("destroyer" + (i + 1), "shipDestroyer", V(200f * Mathf.Cos(a), 0f, 200f * Mathf.Sin(a)), 30f);
-				cruisers[i] = Ship("Cruiser" + (i + 1), "shipCruiser", V(100f * Mathf.Cos(a + 0.785f) * 1.414f, 0f, 100f * Mathf.Sin(a + 0.785f) * 1.414f), 25f);
+				cruisers[i] = Ship("Cruiser" + (i + 1), "shipCruiser", V(113f * Mathf.Cos(a + 0.785f), 0f, 113f * Mathf.Sin(a + 0.785f)), 20f);
 			}
 			sm.shipCruiser = cruisers;
 			sm.shipDestroyer1 = destroyers[0]; sm.shipDestroyer2 = destroyers[1]; sm.shipDestroyer3 = destroyers[2]; sm.shipDestroyer4 = destroyers[3];
