@@ -115,13 +115,13 @@ namespace Example
 			Box(buoyant, 2f, 2f, 2f);
 			buoyant.AddComponent<Buoyancy>();
 			GameObject floater = Prop("floaterBuoy", null, V(25f, -1f, 0f));
-			Body(floater, 10f, true);
+			Body(floater, 1f, true);
 			Floater fl = floater.AddComponent<Floater>();
 			fl.floatHeight = 2f; fl.bounceDamp = 0.05f;
 			foreach (string n in new[] { "floaterRaft", "floaterRaycast" })
 			{
 				GameObject raft = Prop(n, null, V(n == "floaterRaft" ? 30f : 35f, -0.5f, 0f));
-				Body(raft, 10f, true);
+				Body(raft, 1f, true);
 				var points = new Transform[4];
 				for (int i = 0; i < 4; i++)
 				{

@@ -58,7 +58,7 @@ namespace Example
 
 			// the HUD
 			Transform hud = HudRig(out Camera hc);
-			GameObject fader = Prop("blackFader", hud, V(0f, 0f, 3f)), frame = Prop("hudFrame", hud, V(0f, 0f, 3f)), title = Prop("hudsubzone", hud, V(0f, 2f, 2f));
+			GameObject fader = Prop("blackFader", hud, V(0f, 0f, 3f)), frame = Prop("hudFrame", hud, V(0f, 0f, 3f)), title = Prop("hudTitle", hud, V(0f, 2f, 2f));
 			GameObject pads = Make("steering", hud);
 			GameObject lOut = Prop("steerLeftOutline", pads.transform, V(-4f, -3f, 1f)), lPad = Prop("steerLeftPad", pads.transform, V(-4f, -3f, 0.9f));
 			GameObject rOut = Prop("steerRightOutline", pads.transform, V(4f, -3f, 1f)), rPad = Prop("steerRightPad", pads.transform, V(4f, -3f, 0.9f));
@@ -91,8 +91,10 @@ namespace Example
 			GameObject pause = Panel("hudscreenPause", hud), options = Panel("hudscreenOptions", hud), settings = Panel("hudscreenSettings", hud);
 			GameObject inventory = Panel("hudscreenInventory", hud), dead = Panel("hudscreenDead", hud), players = Panel("hudscreenPlayers", hud);
 			GameObject disconnected = Panel("hudscreenDisconnected", hud);
-			foreach (string b in new[] { "hudbtnContinueGame", "hudbtnCloseScreenPause", "hudbtnRestartMission", "hudbtnMainMenu", "hudbtnExitGame" }) Button(b, pause.transform);
-			foreach (string b in new[] { "hudbtnChangeSettings", "hudbtnChangeInventory", "hudbtnDaytime", "hudbtnNighttime", "hudbtnResumeGame", "hudbtnCloseScreenOptions" })
+			foreach (string b in new[] { "hudbtnContinueGame", "hudbtnCloseScreenPause", "hudbtnRestartMission", "hudbtnMainMenu", "hudbtnExitGame" })
+				Button(b, pause.transform);
+			foreach (string b in new[] { "hudbtnChangeSettings", "hudbtnChangeInventory", "hudbtnDaytime", "hudbtnNighttime", "hudbtnResumeGame",
+				"hudbtnCloseScreenOptions" })
 				Button(b, options.transform);
 			foreach (string b in new[] { "cbGraphicsQuality", "cbGuagesOn", "cbHudOn", "cbWeaponsOn", "cbSoundOn" })
 			{
@@ -103,7 +105,8 @@ namespace Example
 			GameObject radio = Make("hudRadioHudStyle", settings.transform, null, -1, typeof(hudRadiobutton));
 			for (int i = 1; i <= 2; i++) Prop("selected", Button("rbHudStyle" + i, radio.transform, "hudradiobutton").transform, Vector3.zero);
 			Button("hudbtnCloseScreenSettings", settings.transform);
-			foreach (string b in new[] { "hudbtnPurchaseSpecial", "hudbtnPurchase2000", "hudbtnPurchase1000", "hudbtnCloseScreenInventory" }) Button(b, inventory.transform);
+			foreach (string b in new[] { "hudbtnPurchaseSpecial", "hudbtnPurchase2000", "hudbtnPurchase1000", "hudbtnCloseScreenInventory" })
+				Button(b, inventory.transform);
 			GameObject bDead = Prop("hudbDead", dead.transform, Vector3.zero);
 			GameObject byCruiser = Prop("hudKilledByCruiser", dead.transform, Vector3.zero), byAntiSub = Prop("hudKilledByAntiSub", dead.transform, Vector3.zero);
 			GameObject bySub = Prop("hudKilledBySub", dead.transform, Vector3.zero);
@@ -165,7 +168,8 @@ namespace Example
 			GameManager gm = Singleton<GameManager>("GameManager");
 			gm.SoundManagerListener = listener; gm.speedBoostTime = 10f; gm.mistFar = mistFar;
 			gm.periscopeAimAtLayers = (1 << 13) | (1 << 14);
-			gm.waterTesting = waterTesting; gm.waterLQday = waterLQday; gm.waterUnderDayTime = underDay; gm.waterLQnight = waterLQnight; gm.waterUnderNightTime = underNight;
+			gm.waterTesting = waterTesting; gm.waterLQday = waterLQday; gm.waterLQnight = waterLQnight;
+			gm.waterUnderDayTime = underDay; gm.waterUnderNightTime = underNight;
 			gm.iceWakeDay = new Material { name = "iceWakeDay" }; gm.iceWakeNight = new Material { name = "iceWakeNight" };
 			gm.camFog = camFogDay; gm.depthCheckTime = 0.5f;
 			gm.sub1_Shang = T["sub1_Shang"]; gm.sub2_Astute = T["sub2_Astute"]; gm.sub3_U212 = T["sub3_U212"];

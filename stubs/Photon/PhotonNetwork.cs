@@ -531,7 +531,8 @@ public static class PhotonNetwork
 	}
 }
 
-/// <summary>One TCP connection to the server: connects and reads on a background thread into a queue.</summary>
+/// <summary>One TCP connection to the server: connects at once (so a refused connect is known on the next frame)
+/// and reads on a background thread into a queue.</summary>
 sealed class PhotonLink
 {
 	public const byte Opened = 200, Failed = 201, Lost = 202;
@@ -543,11 +544,6 @@ sealed class PhotonLink
 
 	public PhotonLink(IPEndPoint address)
 	{
-		new Thread(() => Run(address)) { IsBackground = true, Name = "Photon link" }.Start();
-	}
-
-	void Run(IPEndPoint address)
-	{
 		try
 		{
 			if (address == null || !tcp.ConnectAsync(address.Address, address.Port).Wait(3000)) throw new SocketException((int)SocketError.TimedOut);
@@ -556,10 +552,15 @@ sealed class PhotonLink
 		}
 		catch (Exception)
 		{
-			if (!closed) inbox.Enqueue((Failed, new object[0]));
+			inbox.Enqueue((Failed, new object[0]));
 			return;
 		}
 		inbox.Enqueue((Opened, new object[0]));
+		new Thread(Run) { IsBackground = true, Name = "Photon link" }.Start();
+	}
+
+	void Run()
+	{
 		DisconnectCause cause = DisconnectCause.DisconnectByServer;
 		try
 		{

@@ -79,7 +79,11 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Resetting?.Invoke();
-			foreach (GameObject go in objects) go.destroyed = true;
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); scenes.Clear(); templates.Clear(); toAwake.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear();
 			Lines.Clear(); Errors.Clear();
 			fixedAccumulator = 0f; pendingScene = null; pendingLoad = null; building = 0; QuitRequested = false;
@@ -469,8 +473,7 @@ namespace UnityEngine
 			GUI.BeginPass();
 			foreach (MonoBehaviour mb in Active<MonoBehaviour>()) if (Has(mb, "OnGUI")) Call(mb, "OnGUI", null, false);
 			GUI.EndPass();
-			foreach (var d in doomed.ToArray())
-				if (d.due <= Time.time) { doomed.Remove(d); DestroyNow(d.target); }
+			DestroyDue();
 			if (pendingScene != null)
 			{
 				string name = pendingScene;
@@ -478,8 +481,14 @@ namespace UnityEngine
 				pendingScene = null; pendingLoad = null;
 				LoadScene(name);
 				if (op != null) op.isDone = true;
+				DestroyDue();	// what destroys itself in Awake (a duplicate singleton) goes before its Start, as in Unity
 			}
 			Input.EndFrame();
+		}
+		static void DestroyDue()
+		{
+			foreach (var d in doomed.ToArray())
+				if (d.due <= Time.time) { doomed.Remove(d); DestroyNow(d.target); }
 		}
 		static void RunStarts()
 		{
