@@ -133,7 +133,8 @@ namespace Example
 			}
 
 			// visuals
-			Meshed("atlasTile", null, V(0f, 5f, 0f), typeof(MeshUV_CS));
+			MeshUV_CS tile = Meshed("atlasTile", null, V(0f, 5f, 0f), typeof(MeshUV_CS)).GetComponent<MeshUV_CS>();
+			tile.atlasXCol = 3; tile.atlasYRow = 2;
 			Meshed("radarTile", null, V(2f, 5f, 0f), typeof(radarUV));
 			Meshed("insideOut", null, V(4f, 5f, 0f), typeof(ReverseNormals));
 			GameObject anim = Prop("animatedBuoy", null, V(6f, 5f, 0f));

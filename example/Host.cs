@@ -22,6 +22,9 @@ namespace Example
 		readonly Stopwatch clock = new Stopwatch();
 		double paced;
 		static readonly CultureInfo C = CultureInfo.InvariantCulture;
+		static readonly Type[] Movers = { typeof(Buoyancy), typeof(Floater), typeof(floater_multipoint), typeof(floater_raycast), typeof(SmoothFollowCS),
+			typeof(SmoothFollow2), typeof(patrolSub), typeof(EllipticalPath), typeof(homer), typeof(testmissile), typeof(torpedoHoming), typeof(placeObject),
+			typeof(crateSpawn), typeof(move7), typeof(shipMovement), typeof(ship_Cargo), typeof(ShipStabilzer) };
 
 		/// <summary>Forgets every object, registers the scenes and templates, sets the platform and loads the scene.
 		/// prefs names the PlayerPrefs file (null keeps Engine.PrefsPath).</summary>
@@ -60,11 +63,12 @@ namespace Example
 				case "keyup": Key(arg, false); Step(); break;
 				case "axis": { string[] a = arg.Split(' '); Input.SetAxis(a[0], F(a[1])); break; }
 				case "mouse": { string[] a = arg.Split(' '); Mouse(new Vector3(F(a[0]), F(a[1]), 0f), a.Length > 2 ? a[2] : "drag"); Step(); break; }
-				case "click": GUI.Click(arg); Step(); break;
+				case "click": GUI.Click(arg.Replace("\\n", "\n")); Step(); break;	// a label's line breaks typed as \n
 				case "type": GUI.Type(arg); Step(); break;
 				case "show": Engine.Log(Show()); break;
 				case "pause": Engine.Pause(arg == "on"); break;
 				case "focus": Engine.Focus(arg == "on"); break;
+				case "join": Join(arg); break;
 				case "quit": quit = true; break;
 				default: Engine.Log("unknown command: " + command); break;
 			}
@@ -72,6 +76,18 @@ namespace Example
 		}
 
 		static float F(string s) { return float.Parse(s, C); }
+
+		/// <summary>`join ROOM`, for a scene that joins no room by itself (extra): multiplayer mode, connect to the server,
+		/// then join or create ROOM, stepping frames (a bounded number) until each answer has come.</summary>
+		public void Join(string room)
+		{
+			aa.instance.gameMode = "MultiPlayer";
+			PhotonNetwork.ConnectUsingSettings(aa.instance.PUNgameVersion);
+			for (int i = 0; i < 1000 && !PhotonNetwork.connectedAndReady; i++) { Step(); if (!Pace) Thread.Sleep(2); }
+			PhotonNetwork.JoinOrCreateRoom(room, new RoomOptions { maxPlayers = 10 }, TypedLobby.Default);
+			for (int i = 0; i < 1000 && !PhotonNetwork.inRoom; i++) { Step(); if (!Pace) Thread.Sleep(2); }
+			Engine.Log(PhotonNetwork.inRoom ? "joined " + PhotonNetwork.room.name + " as player " + PhotonNetwork.player.ID : "join: no room");
+		}
 
 		public void Wait(float seconds)
 		{
@@ -160,6 +176,48 @@ namespace Example
 				s.Append(string.Format(C, "player {0} ({9}) at ({1:F1}, {2:F1}, {3:F1}) heading {4:F0}, health {5}, torpedoes {6} / {7}{8}\n",
 					pm.player.name, p.x, p.y, p.z, pm.player.transform.eulerAngles.y, pm.health, pm.torpedo1, pm.torpedo2,
 					pm.player.activeInHierarchy ? "" : " (inactive)", pm.getModelName(pm.modelNumber)));
+				// the round's view: salvage panel, cameras, weather and the one-shot sounds playing now
+				GameObject salvaging = all.FirstOrDefault(g => g.name == "hudSalvage");
+				if (salvaging != null)
+					s.Append("salvage: ").Append(string.Join(", ", all.Where(g => g.transform.parent == salvaging.transform && g.name != "hudSalvageQty").Select(g => g.name))).Append('\n');
+				Camera main = Camera.main;
+				GameObject radar = all.FirstOrDefault(g => g.name == "cameraRadar");
+				WeatherManager wm = UnityEngine.Object.FindObjectOfType<WeatherManager>();
+				s.Append(string.Format(C, "view: camera fov {0:F0}", main != null ? main.fieldOfView : 0f));
+				if (radar != null) s.Append(string.Format(C, ", radar above ({0:F1}, {1:F0}, {2:F1}) heading {3:F0}", radar.transform.position.x,
+					radar.transform.position.y, radar.transform.position.z, radar.transform.eulerAngles.y));
+				if (wm != null) s.Append(wm.dayTime ? ", day" : ", night").Append(", fog ").Append(wm.fogStyle);
+				s.Append('\n');
+				var sounds = all.Where(g => g.name == "TempAudio").Select(g => g.GetComponent<AudioSource>())
+					.Where(a => a != null && a.clip != null && a.isPlaying).Select(a => a.clip.name).ToList();
+				if (sounds.Count > 0) s.Append("sounds: ").Append(string.Join(", ", sounds)).Append('\n');
+			}
+			// the other players' subs as this game shows them (their network copies)
+			foreach (NetworkRBplayer o in all.Select(g => g.GetComponent<NetworkRBplayer>()).Where(o => o != null && !o.photonView.isMine))
+			{
+				Vector3 p = o.transform.position;
+				s.Append(string.Format(C, "other sub {0} at ({1:F1}, {2:F1}, {3:F1}) heading {4:F0}, {5}, fires {6}\n", o.name, p.x, p.y, p.z,
+					o.transform.eulerAngles.y, o.state, new[] { o.fire1, o.fire2, o.fire3 }.Count(f => f.activeSelf)));
+			}
+			var ships = all.Select(g => g.GetComponent<networkShip>()).Where(n => n != null).ToList();
+			if (ships.Count > 0) s.Append("ships: ").Append(string.Join(", ", ships.Select(n => string.Format(C, "{0} ({1:F0}, {2:F0}) {3}",
+				n.name, n.transform.position.x, n.transform.position.z, n.state)))).Append('\n');
+			foreach (networkDestroyed w in all.Select(g => g.GetComponent<networkDestroyed>()).Where(w => w != null))
+				s.Append(string.Format(C, "wreck at ({0:F1}, {1:F1}, {2:F1})\n", w.transform.position.x, w.transform.position.y, w.transform.position.z));
+			foreach (networkParent np in all.Select(g => g.GetComponent<networkParent>()).Where(n => n != null))	// the extra scene's network body
+				s.Append(string.Format(C, "networkParent at ({0:F1}, {1:F1}, {2:F1})\n", np.transform.position.x, np.transform.position.y, np.transform.position.z));
+			// the floaters, movers and follow or orbit cameras (the extra scene's, and the round's camera): where each is and heads
+			foreach (GameObject g in all.Where(g => g.GetComponents<MonoBehaviour>().Any(m => Movers.Contains(m.GetType()))).Concat(all.Where(g =>
+				Engine.Active<MoveCamera>().Any(m => m.camera == g))))
+			{
+				Vector3 p = g.transform.position;
+				s.Append(string.Format(C, "{0} at ({1:F1}, {2:F1}, {3:F1}) heading {4:F0}, tilt {5:F0}", g.name, p.x, p.y, p.z, g.transform.eulerAngles.y,
+					Vector3.Angle(g.transform.up, Vector3.up)));
+				shipMovement sm = g.GetComponent<shipMovement>();
+				if (sm != null) s.Append(string.Format(C, ", bow gun heading {0:F0}", sm.gunBow.eulerAngles.y));
+				ship_Cargo sc = g.GetComponent<ship_Cargo>();
+				if (sc != null) s.Append(", ").Append(sc.state).Append(", health ").Append(sc.health);
+				s.Append('\n');
 			}
 			return s.ToString().TrimEnd('\n');
 		}

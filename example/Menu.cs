@@ -42,9 +42,10 @@ namespace Example
 			Transform w = m.hudWeapons.transform;
 			m.hudTextTorpedo1 = Text("hudTextTorpedo1", w); m.hudTextTorpedo2 = Text("hudTextTorpedo2", w); m.hudTextGold = Text("hudTextGold", w);
 			m.hudWeaponExtra1 = Prop("hudWeaponExtra1", w, Vector3.zero); m.hudWeaponExtra2 = Prop("hudWeaponExtra2", w, Vector3.zero);
-			m.hudSub4Buy = Panel("hudSub4Buy", hud, false); m.hudSub5Buy = Panel("hudSub5Buy", hud, false); m.hudSub6Buy = Panel("hudSub6Buy", hud, false);
-			m.hudFree123 = Panel("hudFree123", hud, false);
-			m.hudSpecialOffer = Panel("hudSpecialOffer", hud, false);
+			// the buy panels, the free label and the special offer sit on the weapon panel, so they leave the screen with it
+			m.hudSub4Buy = Panel("hudSub4Buy", w, false); m.hudSub5Buy = Panel("hudSub5Buy", w, false); m.hudSub6Buy = Panel("hudSub6Buy", w, false);
+			m.hudFree123 = Panel("hudFree123", w, false);
+			m.hudSpecialOffer = Panel("hudSpecialOffer", w, false);
 			Button("hudbtnSpecial", m.hudSpecialOffer.transform);
 			m.hudscreenSelectSub = Panel("hudscreenSelectSub", hud, false);
 			m.hudscreenLoading = Panel("hudscreenLoading", hud);

@@ -23,6 +23,9 @@ namespace Example
 			GameObject ice = Prop("iceberg", null, V(-600f, 0f, 600f));
 			ice.layer = 12;
 			Box(ice, 40f, 20f, 40f);
+			GameObject iceBroken = Prop("iceBroken", null, V(-600f, 0f, 540f));
+			iceBroken.tag = "surfaceIceBroken";
+			Box(iceBroken, 60f, 4f, 60f).isTrigger = true;
 			GameObject house1 = Prop("lightHouse1", null, V(450f, 10f, 0f), typeof(Light)), house2 = Prop("lightHouse2", null, V(-450f, 10f, 0f), typeof(Light));
 			System.Func<string, GameObject> art = n => Prop(n, null, Vector3.zero);
 			GameObject waterHQ = art("waterHQ"), waterLQ = art("waterLQ"), waterLQday = art("waterLQday"), waterLQnight = art("waterLQnight");
@@ -192,6 +195,7 @@ namespace Example
 			gm.hudFireLeft = fireLeft; gm.hudFireRight = fireRight; gm.hudtextPlayerName = playerName; gm.hudtextGameName = room;
 			gm.hudSalvage = salvaging; gm.hudSalvageBar = bar;
 			gm.waterParticles = waterParticles; gm.waterRays = waterRays; gm.snow = snow;
+			gm.showWaterParticles = gm.showWaterRays = gm.showOutsideFog = true;
 			gm.outsideFogMainCamera = fogOnCam; gm.outsideFog = outsideFog;
 			gm.leftJoystick = joyL.GetComponent<JoystickCS>(); gm.rightJoystick = joyR.GetComponent<JoystickCS>();
 			gm.blackFader = fader; gm.hudFrame = frame; gm.deadTime = 5f;

@@ -154,8 +154,9 @@ namespace Example
 			nd.subSeawolfDestroyed = Prop("subSeawolfDestroyed", wreck.transform, Vector3.zero);
 			nd.subBoreiDestroyed = Prop("subBoreiDestroyed", wreck.transform, Vector3.zero);
 			nd.subAkulaDestroyed = Prop("subAkulaDestroyed", wreck.transform, Vector3.zero);
+			nd.state = "active";	// the prefab's value: nothing in the code sets it, and Update sinks and syncs only when active
 			wreck.AddComponent<salvage>().shipType = "wreck";
-			wreck.AddComponent<PhotonView>();
+			wreck.AddComponent<PhotonView>().viewID = 900;	// one room view, past the scenes' numbers: every client's pooled wreck answers the master's rpc_syncState
 			Template(wreck);
 
 			string[] sounds = { "", "waterSurfaceExplode", "torpedoExplode", "torpedoExplodeUnderwater", "torpedoExplode", "torpedoExplodeUnderwater",

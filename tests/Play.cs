@@ -1,6 +1,10 @@
 // Test helpers: each test starts the example's scenes on a fresh engine with its own player preferences file.
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -21,5 +25,65 @@ namespace Tests
 		}
 
 		public static void NoErrors() { Assert.Empty(Engine.Errors); }
+
+		/// <summary>Starts the Photon server stand-in in-process on a free port and points PHOTON_SERVER at it, until disposed.</summary>
+		public static IDisposable Server()
+		{
+			string before = Environment.GetEnvironmentVariable("PHOTON_SERVER");
+			Environment.SetEnvironmentVariable("PHOTON_SERVER", "127.0.0.1:" + PhotonServer.LoopbackServer.Start(0).Port);
+			return new Undo(() => { PhotonServer.LoopbackServer.Stop(); Environment.SetEnvironmentVariable("PHOTON_SERVER", before); });
+		}
+		sealed class Undo : IDisposable { readonly Action undo; public Undo(Action a) { undo = a; } public void Dispose() { undo(); } }
+
+		/// <summary>Steps the in-process game, sleeping a little between frames so network events arrive, until done holds
+		/// (at most frames frames); returns done().</summary>
+		public static bool Until(Host host, Func<bool> done, int frames = 3000)
+		{
+			for (int i = 0; i < frames && !done(); i++) { host?.Step(); Thread.Sleep(1); }
+			return done();
+		}
+	}
+
+	/// <summary>A second player: the example in its own process (`dotnet Example.dll --fast`), reading commands from its
+	/// standard input and reaching the server at PHOTON_SERVER.</summary>
+	sealed class Peer : IDisposable
+	{
+		readonly Process process;
+		readonly StringBuilder output = new StringBuilder();
+		int shows;
+
+		public Peer(string scene = "menu2")
+		{
+			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\" --fast --scene " + scene + " --prefs \"" + Play.NewPrefs() + "\"")
+				{ RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+			process = Process.Start(start);
+			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) { output.Append(e.Data).Append('\n'); if (e.Data.StartsWith("scene ")) shows++; } };
+			process.BeginOutputReadLine();
+		}
+
+		public string Output { get { lock (output) return output.ToString(); } }
+
+		/// <summary>The last line printed that starts with prefix ("" when none).</summary>
+		public string Last(string prefix) { return Output.Split('\n').LastOrDefault(l => l.StartsWith(prefix)) ?? ""; }
+
+		/// <summary>Runs the commands (one a line) and a show, stepping host meanwhile, and returns what that show printed.</summary>
+		public string Do(Host host, string commands)
+		{
+			int before;
+			lock (output) before = shows;
+			process.StandardInput.WriteLine(commands + "\nshow\nshow");	// the second show's first line closes the first
+			process.StandardInput.Flush();
+			Assert.True(Play.Until(host, () => { lock (output) return shows >= before + 2; }, 100000), "the second player did not answer");
+			string text = Output;
+			int last = text.LastIndexOf("\nscene ", StringComparison.Ordinal);
+			int first = text.LastIndexOf("\nscene ", last - 1, StringComparison.Ordinal);
+			return text.Substring(first + 1, last - first);
+		}
+
+		public void Dispose()
+		{
+			try { process.StandardInput.Close(); if (!process.WaitForExit(5000)) process.Kill(); } catch (Exception) { }
+			process.Dispose();
+		}
 	}
 }

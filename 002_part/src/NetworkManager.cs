@@ -1,6 +1,6 @@
 /*
- * Holds network settings and ping counters. Its coroutine waits time_shipCruisers seconds, logs,
- * walks network_shipCruisers and then starts itself again, so it repeats until stopped.
+ * Holds network settings and ping counters. Start begins its coroutine, which waits time_shipCruisers
+ * seconds, logs, walks network_shipCruisers (empty) and then starts itself again, so it repeats until stopped.
  */
 using UnityEngine;
 using System.Collections;
@@ -22,12 +22,17 @@ public class NetworkManager : Photon.MonoBehaviour
 		
 		public bool offLineMode = false;
 		
-		private GameObject[] network_shipCruisers;
+		private GameObject[] network_shipCruisers = new GameObject[0];
 		public float time_shipCruisers = 20.0f;
 		
 		private bool connected = false;
 		
 		private GameManager gamemanager;
+		
+		void Start ()
+		{
+				StartCoroutine ("sync_network_shipCruiser");
+		}
 		
 		IEnumerator sync_network_shipCruiser ()
 		{

@@ -37,6 +37,8 @@ public class networkParent : Photon.MonoBehaviour
 				return;
 		if(PhotonNetwork.isMasterClient){
 			transform.Translate(transform.forward * 2f * Time.deltaTime);
+		}else if(gotFirstFrame){
+			SyncedMovement();
 		}
 	}
 	

@@ -74,6 +74,7 @@ public class ship_Cargo : MonoBehaviour {
 		case "dying":
 			if(Time.time > timeDeadCount) {
 				print ("dead timeout");
+				state = "dead";
 				die ();
 			}
 			break;

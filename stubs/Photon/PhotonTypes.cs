@@ -50,7 +50,7 @@ public class PhotonStream
 {
 	readonly List<object> data;
 	int next;
-	internal PhotonStream(bool writing, object[] values)
+	public PhotonStream(bool writing, object[] values)
 	{
 		isWriting = writing;
 		data = values == null ? new List<object>() : new List<object>(values);
@@ -58,7 +58,7 @@ public class PhotonStream
 	public bool isWriting { get; }
 	public bool isReading { get { return !isWriting; } }
 	internal int Count { get { return data.Count; } }
-	internal object[] ToArray() { return data.ToArray(); }
+	public object[] ToArray() { return data.ToArray(); }
 
 	public void SendNext(object obj)
 	{

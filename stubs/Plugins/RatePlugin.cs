@@ -1,4 +1,4 @@
-// Stand-in for the rate-this-app plug-in (Tedrasoft_Rate.RatePlugin): OpenRatePanel shows its panel (the panel
+// Stand-in for the rate-this-app plug-in: OpenRatePanel shows its panel (the panel
 // object when one is set, else its own object) and logs; no store page is opened.
 using UnityEngine;
 

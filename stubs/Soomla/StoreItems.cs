@@ -1,5 +1,5 @@
 // Stand-in for the Soomla store's catalogue types (Soomla.Store): the goods, the way they are bought and the
-// store assets interface, as SubzoneAssets builds them and SoomlaManager reads them. Balances live in the local
+// store assets interface, as the game's asset class builds them and SoomlaManager reads them. Balances live in the local
 // storage (Store.cs).
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,0 +1,172 @@
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Weather, master client, losing the server, and the extra scene's network scripts: this process (Play.Start) and a
+	// second example process (Peer). A null host leaves this game still while the peer plays.
+	public class MultiplayerMasterTests
+	{
+		const string RoundUp = "============= GameManager.End initGame =============", Tries = "GameManager.connectToPhoton...SubZoneRelease7";
+		static bool On(string name) { return GameObject.Find(name) != null; }
+		static string Text(string name) { return GameObject.Find(name)?.GetComponent<TextMesh>().text; }
+
+		/// <summary>This player, Alpha, creates room through the menu and waits for its round (serverGoes: the server stops as the round loads).</summary>
+		static Host Create(string room, string platform = "editor", bool serverGoes = false)
+		{
+			Host host = Play.Start("menu2", platform);
+			host.Wait(11f);
+			Assert.True(Play.Until(host, () => On("hudbtnMultiEnabled")));
+			host.Tap("hudbtnMultiEnabled");
+			host.Do("type " + room);
+			host.Tap("hudbtnFwd");
+			host.Do("type Alpha");
+			host.Tap("hudbtnFwd");
+			host.Tap("hudbtnSelectSub");
+			if (serverGoes) PhotonServer.LoopbackServer.Stop();
+			Assert.True(Play.Until(host, () => Engine.Lines.Contains(RoundUp)));
+			return host;
+		}
+
+		/// <summary>This player, Alpha, joins the peer's room (join random) through the menu.</summary>
+		static void Join(Host host)
+		{
+			Assert.True(Play.Until(host, () => PhotonNetwork.GetRoomList().Length == 1 && On("hudbtnMultiEnabled")));
+			host.Tap("hudbtnMultiEnabled");
+			host.Tap("hudbtnJoinGame");
+			host.Do("type Alpha");
+			host.Tap("hudbtnFwd");
+			host.Tap("hudbtnSelectSub");
+			Assert.True(Play.Until(host, () => Engine.Lines.Contains(RoundUp)));
+		}
+
+		/// <summary>The second player, Bravo: once its menu offers multiplayer, runs taps (which end in a round) and waits for the round.</summary>
+		static Peer Bravo(Host host, string taps)
+		{
+			var peer = new Peer();
+			peer.Do(host, "wait 11");
+			Await(peer, host, "hudbtnMultiEnabled");	// shown once its menu is in the lobby
+			peer.Do(host, taps.Replace("NAME", "type Bravo\ntap hudbtnFwd") + "\ntap hudbtnSelectSub");
+			Await(peer, host, RoundUp);
+			return peer;
+		}
+		static void Await(Peer peer, Host host, string text)
+		{
+			for (int i = 0; i < 80 && !peer.Output.Contains(text); i++) peer.Do(host, "wait 0.25");
+			Assert.Contains(text, peer.Output);
+		}
+
+		[Fact]
+		public void MastersWeatherReachesTheOtherAndAJoinerGetsIt()
+		{
+			using var server = Play.Server();
+			Host host = Create("Atlantic");
+			host.Tap("hudbtnDayNight");
+			host.Tap("hudbtnFog");
+			Assert.Equal("heavyFog", WeatherManager.instance.fogStyle);
+			using Peer peer = Bravo(null, "tap hudbtnMultiEnabled\ntap hudbtnJoinGame\nNAME");
+			Assert.True(Play.Until(host, () => Engine.Lines.Contains("new player connected...")));
+			Assert.Contains("night, fog heavyFog", peer.Do(null, "wait 0.5"));	// the joiner takes the master's weather
+
+			host.Wait(150f);	// the master's clock turns night to day, for everyone
+			Assert.True(WeatherManager.instance.dayTime);
+			Assert.Contains("day, fog " + WeatherManager.instance.fogStyle, peer.Do(null, "wait 0.5"));
+			Assert.Contains("weather rpc dayt=1", peer.Output);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void WhenTheMasterLeavesTheOtherTakesOverTheRoomAndTheWeather()
+		{
+			using var server = Play.Server();
+			Host host = Play.Start();
+			using Peer peer = Bravo(null, "tap hudbtnMultiEnabled\ntype Pacific\ntap hudbtnFwd\nNAME");
+			Join(host);
+			Assert.False(PhotonNetwork.isMasterClient);
+			float joined = Time.time;
+			peer.Dispose();	// the master quits
+
+			Assert.True(Play.Until(host, () => PhotonNetwork.isMasterClient));
+			host.Wait(1f);
+			int switched = Engine.Lines.FindIndex(l => l.StartsWith("GameManager.OnMasterClientSwitched"));
+			Assert.Equal("MasterManager.setID " + PhotonNetwork.player.ID, Engine.Lines[switched + 1]);
+			Assert.Equal("Pacific", Text("hudguitextRoom"));
+			Assert.Equal("Bravo", Text("hudguitextOldPlayerName"));	// the old-player toast, down on the screen
+			Assert.Equal(1.5f, GameObject.Find("hudOldPlayerToast").transform.position.y, 2);
+			host.Wait(150f - (Time.time - joined));	// now this player's clock turns day to night
+			Assert.False(WeatherManager.instance.dayTime);
+			Assert.Contains("weather rpc dayt=0", Engine.Lines);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void AnAndroidMasterThatPausesHandsTheRoomOverAndLeaves()
+		{
+			using var server = Play.Server();
+			Host host = Create("Arctic", "android");
+			using Peer peer = Bravo(null, "tap hudbtnMultiEnabled\ntap hudbtnJoinGame\nNAME");
+			Assert.True(Play.Until(host, () => PhotonNetwork.playerList.Length == 2));
+			host.Wait(1f);
+			host.Do("pause on");
+			Assert.Contains("MasterManager.masterPaused: master client goes to player 2", Engine.Lines);
+			Assert.True(Play.Until(host, () => Engine.ActiveScene == "menu2" && On("mainMenu")));
+
+			Await(peer, null, "OnPhotonPlayerDisconnected");
+			string seen = peer.Output;
+			int switched = seen.IndexOf("GameManager.OnMasterClientSwitched: #02");
+			Assert.InRange(switched, 0, seen.IndexOf("OnPhotonPlayerDisconnected"));	// handed over, then left
+			Assert.Contains("MasterManager.setID 2", seen.Substring(switched));
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void LosingTheServerRetriesThenPlaysSoloAsDoesARoundThatCannotConnect()
+		{
+			using (Play.Server())
+			{
+				Host host = Create("Pacific");
+				int lost = Engine.Lines.Count;
+				PhotonServer.LoopbackServer.Stop();
+				Assert.True(Play.Until(host, () => On("hudscreenDisconnected")));
+				Assert.Equal("Reconnecting...", Text("reconnecting"));
+				Assert.True(Play.Until(host, () => Text("hudguitextRoom") == "Solo Explore"));
+				Assert.Equal(6, Engine.Lines.Skip(lost).Count(l => l == Tries));	// more than five failed tries
+				Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom && On("hudbtnFireRight"));
+				Assert.False(On("hudscreenDisconnected"));
+				Play.NoErrors();
+			}
+			using (Play.Server())	// the menu was online, but the server is gone when the round starts
+			{
+				Create("Indian", "editor", true);
+				Assert.Equal("Solo Explore", Text("hudguitextRoom"));
+				Assert.Equal(6, Engine.Lines.Count(l => l == Tries));
+				Assert.Equal("SinglePlayer", aa.instance.gameMode);
+				Play.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void NetworkManAndNetworkParentShowTheMastersStateOnTheOther()
+		{
+			using var server = Play.Server();
+			Host host = Play.Start("extra");
+			Assert.Contains("joined Lab as player 1", host.Do("join Lab"));
+			using var peer = new Peer("extra");
+			peer.Do(host, "join Lab");
+			Assert.Contains("joined Lab as player 2", peer.Output);
+			host.Wait(4f);	// the master sends its test message every 3 s and its body ten times a second
+			string seen = peer.Do(null, "wait 0.5");
+
+			string sent = Text("networkManText");
+			Assert.StartsWith("send at ", sent);
+			Assert.Contains("text networkManText: \"rpc from master: " + sent.Substring(8) + "\"", seen);
+			Vector3 p = GameObject.Find("networkParent").transform.position;
+			Assert.True(p.z > -19f);	// it moved on the master, and the other's copy follows to its last sent place
+			string there = seen.Split('\n').Single(l => l.StartsWith("networkParent at ("));
+			Assert.Equal(p.z, float.Parse(there.Split(',')[2].TrimEnd(')'), System.Globalization.CultureInfo.InvariantCulture), 0.3f);
+			Play.NoErrors();
+		}
+	}
+}
