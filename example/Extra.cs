@@ -12,7 +12,6 @@ namespace Example
 		{
 			viewId = 0;
 			Singleton<aa>("aa");
-			SoundMan();
 			Weapons();
 			GameObject cam = Make("Main Camera", null, "MainCamera", -1, typeof(Camera), typeof(shakeCamera));
 			cam.transform.position = V(0f, 10f, -40f);

@@ -125,7 +125,6 @@ namespace Example
 			GameObject joyL = Make("leftJoystick", hud, null, -1, typeof(JoystickCS)), joyR = Make("rightJoystick", hud, null, -1, typeof(JoystickCS));
 
 			// the managers
-			SoundMan();
 			Weapons();
 			Singleton<MasterManager>("MasterManager");
 			GameObject pmGo = Make("PlayerManager");

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -15,10 +16,10 @@ namespace Tests
 		static bool On(string name) { return GameObject.Find(name) != null; }
 		static bool Drawn(string kind, string text) { return GUI.Drawn.Any(i => i.Kind == kind && i.Text == text); }
 
-		/// <summary>Runs wait commands on the peer until it prints text.</summary>
+		/// <summary>Runs wait commands on the peer until it prints text (network replies take wall time: 30 s at most).</summary>
 		static void Await(Peer peer, Host host, string text)
 		{
-			for (int i = 0; i < 60 && !peer.Output.Contains(text); i++) peer.Do(host, "wait 0.25");
+			for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 30 && !peer.Output.Contains(text);) peer.Do(host, "wait 0.25");
 			Assert.Contains(text, peer.Output);
 		}
 
@@ -28,7 +29,7 @@ namespace Tests
 			var peer = new Peer();
 			peer.Do(host, "wait 11");
 			Await(peer, host, "OK...Joined Lobby");
-			peer.Do(host, "tap hudbtnMultiEnabled\nwait 0.1\ntype Pacific\ntap hudbtnFwd\ntype Bravo\ntap hudbtnFwd\ntap hudbtnFwd\ntap hudbtnSelectSub");
+			peer.Do(host, "wait 0.1\ntap hudbtnMultiEnabled\nwait 0.1\ntype Pacific\ntap hudbtnFwd\ntype Bravo\ntap hudbtnFwd\ntap hudbtnFwd\ntap hudbtnSelectSub");
 			Await(peer, host, "End initGame");
 			peer.Do(host, "wait " + seconds);
 			return peer;
@@ -45,7 +46,7 @@ namespace Tests
 			host.Do("type Alpha");
 			host.Tap("hudbtnFwd");
 			host.Tap("hudbtnSelectSub");
-			Assert.True(Play.Until(host, () => Engine.Lines.Contains("============= GameManager.End initGame =============")));
+			Assert.True(Play.Until(host, () => Engine.Lines.Contains("============= GameManager.End initGame ============="), 10000));
 			return host;
 		}
 
@@ -155,8 +156,8 @@ namespace Tests
 			NetworkMissile torpedo = null;
 			Assert.True(Play.Until(host, () => (torpedo = UnityEngine.Object.FindObjectsOfType<NetworkMissile>().FirstOrDefault(m => m.isActive && m.name == "torpedo1_1")) != null));
 			Vector3 from = torpedo.transform.position;
-			host.Step();
-			Assert.True(Vector3.Distance(from, torpedo.transform.position) > 0.5f);
+			host.Wait(0.1f);
+			Assert.True(Vector3.Distance(from, torpedo.transform.position) > 1f);
 			Play.NoErrors();
 		}
 

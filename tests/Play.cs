@@ -2,7 +2,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Threading;
 using Example;
@@ -62,9 +61,6 @@ namespace Tests
 		}
 
 		public string Output { get { lock (output) return output.ToString(); } }
-
-		/// <summary>The last line printed that starts with prefix ("" when none).</summary>
-		public string Last(string prefix) { return Output.Split('\n').LastOrDefault(l => l.StartsWith(prefix)) ?? ""; }
 
 		/// <summary>Runs the commands (one a line) and a show, stepping host meanwhile, and returns what that show printed.</summary>
 		public string Do(Host host, string commands)
