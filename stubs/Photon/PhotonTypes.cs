@@ -56,7 +56,6 @@ public class PhotonStream
 		data = values == null ? new List<object>() : new List<object>(values);
 	}
 	public bool isWriting { get; }
-	public bool isReading { get { return !isWriting; } }
 	internal int Count { get { return data.Count; } }
 	public object[] ToArray() { return data.ToArray(); }
 

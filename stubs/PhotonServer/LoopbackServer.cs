@@ -18,7 +18,6 @@ namespace PhotonServer
 		static readonly object gate = new object();
 
 		/// <summary>Where the running server listens (null when stopped).</summary>
-		public static IPEndPoint Endpoint { get { return hub?.address; } }
 
 		/// <summary>Listens on the address in PHOTON_SERVER (127.0.0.1:5055 when unset).</summary>
 		public static IPEndPoint Start() { return Start(PhotonWire.Address()); }

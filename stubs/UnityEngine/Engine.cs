@@ -49,7 +49,6 @@ namespace UnityEngine
 		public static bool QuitRequested;
 		public static string PrefsPath = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "playerprefs.txt";
 		public static string ActiveScene { get; private set; } = string.Empty;
-		public static int LoadedLevel { get; private set; }
 		public static bool Building { get { return building > 0; } }
 
 		public static event Action FrameUpdate;
@@ -95,13 +94,11 @@ namespace UnityEngine
 
 		// ---- scenes and templates ----
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 		public static void LoadScene(string name)
 		{
 			if (!scenes.TryGetValue(name, out Action build)) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
 			foreach (GameObject go in SceneObjects) if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
 			ActiveScene = name;
-			LoadedLevel = new List<string>(scenes.Keys).IndexOf(name);
 			Build(build);
 		}
 		internal static void RequestLoad(string name, AsyncOperation op) { pendingScene = name; pendingLoad = op; }

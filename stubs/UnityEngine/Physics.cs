@@ -84,7 +84,6 @@ namespace UnityEngine
 		public void MovePosition(Vector3 position) { transform.position = position; }
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 		public void Sleep() { sleeping = true; vel = angVel = Vector3.zero; }
-		public void WakeUp() { sleeping = false; }
 
 		// Forces and impulses become velocity changes: linear ones over the mass, torques over the box inertia.
 		void Push(Vector3 v, ForceMode mode, bool angular)

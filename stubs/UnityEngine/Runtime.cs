@@ -58,7 +58,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; set; }
 		public static Touch[] touches { get; set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -67,7 +66,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return down.Contains(KeyFor(name)); }
 		public static bool GetKeyUp(string name) { return up.Contains(KeyFor(name)); }
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool GetMouseButton(int button) { return buttons[button]; }
 		public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return buttonsUp[button]; }
@@ -117,7 +115,7 @@ namespace UnityEngine
 		}
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+	public static class SleepTimeout { public const int SystemSetting = -2; }
 	public static class Screen
 	{
 		public static int width { get; set; } = 1024;
@@ -129,8 +127,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
-		public static string loadedLevelName { get { return Engine.ActiveScene; } }
-		public static int loadedLevel { get { return Engine.LoadedLevel; } }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, null); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
@@ -166,8 +162,6 @@ namespace UnityEngine
 		}
 		internal static void Reload() { values = null; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f)
