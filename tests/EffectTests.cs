@@ -4,6 +4,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -11,21 +12,12 @@ namespace Tests
 	{
 		static GameObject G(string name) { return GameObject.Find(name); }
 		static T C<T>(string name) where T : Component { return G(name).GetComponent<T>(); }
-		static bool Playing(string clip) { return Engine.Active<AudioSource>().Any(a => a.clip != null && a.clip.name == clip && a.isPlaying); }
 		static bool Printed(string start) { return Engine.Lines.Any(l => l.StartsWith(start)); }
 
 		static Host Extra()
 		{
 			Host host = Play.Start("extra");
 			host.Step();
-			return host;
-		}
-
-		static Host Round()
-		{
-			Host host = Play.Start("terrain2");
-			host.Wait(2f);
-			Assert.NotNull(PlayerManager.instance.player);
 			return host;
 		}
 

@@ -7,6 +7,7 @@ using Example;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -16,7 +17,6 @@ namespace Tests
 
 		static mainMenu M { get { return UnityEngine.Object.FindObjectOfType<mainMenu>(); } }
 		static string State() { return (string)typeof(mainMenu).GetField("menustate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(M); }
-		static bool On(string name) { return GameObject.Find(name) != null; }
 
 		/// <summary>The menu after its intro, at the start screen.</summary>
 		static Host Menu(string platform = "editor", string prefs = null)

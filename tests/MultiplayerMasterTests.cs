@@ -2,6 +2,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -10,7 +11,6 @@ namespace Tests
 	public class MultiplayerMasterTests
 	{
 		const string RoundUp = "============= GameManager.End initGame =============", Tries = "GameManager.connectToPhoton...SubZoneRelease7";
-		static bool On(string name) { return GameObject.Find(name) != null; }
 		static string Text(string name) { return GameObject.Find(name)?.GetComponent<TextMesh>().text; }
 
 		/// <summary>This player, Alpha, creates room through the menu and waits for its round (serverGoes: the server stops as the round loads).</summary>
@@ -47,15 +47,10 @@ namespace Tests
 		{
 			var peer = new Peer();
 			peer.Do(host, "wait 11");
-			Await(peer, host, "hudbtnMultiEnabled");	// shown once its menu is in the lobby
+			peer.Await(host, "hudbtnMultiEnabled");	// shown once its menu is in the lobby
 			peer.Do(host, taps.Replace("NAME", "type Bravo\ntap hudbtnFwd") + "\ntap hudbtnSelectSub");
-			Await(peer, host, RoundUp);
+			peer.Await(host, RoundUp);
 			return peer;
-		}
-		static void Await(Peer peer, Host host, string text)
-		{
-			for (int i = 0; i < 80 && !peer.Output.Contains(text); i++) peer.Do(host, "wait 0.25");
-			Assert.Contains(text, peer.Output);
 		}
 
 		[Fact]
@@ -113,7 +108,7 @@ namespace Tests
 			Assert.Contains("MasterManager.masterPaused: master client goes to player 2", Engine.Lines);
 			Assert.True(Play.Until(host, () => Engine.ActiveScene == "menu2" && On("mainMenu")));
 
-			Await(peer, null, "OnPhotonPlayerDisconnected");
+			peer.Await(null, "OnPhotonPlayerDisconnected");
 			string seen = peer.Output;
 			int switched = seen.IndexOf("GameManager.OnMasterClientSwitched: #02");
 			Assert.InRange(switched, 0, seen.IndexOf("OnPhotonPlayerDisconnected"));	// handed over, then left

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -13,24 +14,16 @@ namespace Tests
 	public class MultiplayerTests
 	{
 		static string Menu(string field) { return typeof(mainMenu).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mainMenu.instance).ToString(); }
-		static bool On(string name) { return GameObject.Find(name) != null; }
 		static bool Drawn(string kind, string text) { return GUI.Drawn.Any(i => i.Kind == kind && i.Text == text); }
-
-		/// <summary>Runs wait commands on the peer until it prints text (network replies take wall time: 30 s at most).</summary>
-		static void Await(Peer peer, Host host, string text)
-		{
-			for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 30 && !peer.Output.Contains(text);) peer.Do(host, "wait 0.25");
-			Assert.Contains(text, peer.Output);
-		}
 
 		/// <summary>The second player, Bravo in an Astute, creates the room Pacific through its menu and plays seconds alone.</summary>
 		static Peer Creator(Host host, float seconds = 1f)
 		{
 			var peer = new Peer();
 			peer.Do(host, "wait 11");
-			Await(peer, host, "OK...Joined Lobby");
+			peer.Await(host, "OK...Joined Lobby");
 			peer.Do(host, "wait 0.1\ntap hudbtnMultiEnabled\nwait 0.1\ntype Pacific\ntap hudbtnFwd\ntype Bravo\ntap hudbtnFwd\ntap hudbtnFwd\ntap hudbtnSelectSub");
-			Await(peer, host, "End initGame");
+			peer.Await(host, "End initGame");
 			peer.Do(host, "wait " + seconds);
 			return peer;
 		}
@@ -117,7 +110,7 @@ namespace Tests
 			var mine = PhotonNetwork.player.customProperties;
 			Assert.Equal(new object[] { 1, 1000, 0, 0, "Alpha", 1 }, new[] { "model", "health", "kills", "deaths", "nickname", "active" }.Select(k => mine[k]));
 			Assert.Equal("Pacific", PlayerManager.instance.hudguitextRoom.text);
-			Await(peer, host, "text hudguitextNewPlayerName: \"Alpha\"");	// rpc_newPlayer, sent to the others, ran there
+			peer.Await(host, "text hudguitextNewPlayerName: \"Alpha\"");	// rpc_newPlayer, sent to the others, ran there
 
 			host.Tap("hudbtnPlayers");
 			Assert.True(On("hudscreenPlayers"));

@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Example;
@@ -24,6 +25,20 @@ namespace Tests
 		}
 
 		public static void NoErrors() { Assert.Empty(Engine.Errors); }
+
+		/// <summary>A solo round (terrain2, as from a saved profile) run for seconds, with the player's sub spawned.</summary>
+		public static Host Round(string platform = "editor", string prefs = null, float seconds = 3f)
+		{
+			Host host = Start("terrain2", platform, prefs);
+			host.Wait(seconds);
+			Assert.NotNull(PlayerManager.instance.player);
+			return host;
+		}
+
+		/// <summary>Whether the object NAME is on screen (Find sees active objects only).</summary>
+		public static bool On(string name) { return GameObject.Find(name) != null; }
+
+		public static bool Playing(string clip) { return Engine.Active<AudioSource>().Any(a => a.clip != null && a.clip.name == clip && a.isPlaying); }
 
 		/// <summary>Starts the Photon server stand-in in-process on a free port and points PHOTON_SERVER at it, until disposed.</summary>
 		public static IDisposable Server()
@@ -74,6 +89,13 @@ namespace Tests
 			int last = text.LastIndexOf("\nscene ", StringComparison.Ordinal);
 			int first = text.LastIndexOf("\nscene ", last - 1, StringComparison.Ordinal);
 			return text.Substring(first + 1, last - first);
+		}
+
+		/// <summary>Runs wait commands on the peer until it prints text (network replies take wall time: 30 s at most).</summary>
+		public void Await(Host host, string text)
+		{
+			for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 30 && !Output.Contains(text);) Do(host, "wait 0.25");
+			Assert.Contains(text, Output);
 		}
 
 		public void Dispose()

@@ -3,21 +3,13 @@ using Example;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
 	public class RoundLifeTests
 	{
 		class PayingMarket : IMarket { public bool Purchase(PurchasableVirtualItem item) { return true; } }
-
-		static Host Round(string platform = "editor", string prefs = null)
-		{
-			Host host = Play.Start("terrain2", platform, prefs);
-			host.Wait(3f);
-			return host;
-		}
-
-		static bool On(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
 		static AudioSource[] OneShots(string clip)
 		{

@@ -4,21 +4,13 @@ using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
 	public class RoundScreenTests
 	{
-		static Host Round()
-		{
-			Host host = Play.Start("terrain2");
-			host.Wait(2f);
-			Assert.NotNull(PlayerManager.instance.player);
-			return host;
-		}
-
 		static GameObject Sub { get { return PlayerManager.instance.player; } }
-		static bool On(string name) { return GameObject.Find(name) != null; }
 
 		/// <summary>Puts the sub at p, heading north and at rest (where a player would have steered it).</summary>
 		static void Place(Vector3 p)
@@ -26,11 +18,6 @@ namespace Tests
 			Sub.transform.position = p;
 			Sub.transform.rotation = Quaternion.identity;
 			Sub.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		}
-
-		static bool Playing(string clip)
-		{
-			return Engine.Active<AudioSource>().Any(a => a.clip != null && a.clip.name == clip && a.isPlaying);
 		}
 
 		[Fact]

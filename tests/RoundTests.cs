@@ -11,8 +11,7 @@ namespace Tests
 		/// <summary>A solo round three seconds in, every ship's gun held, the sub stopped at (300, 0, 300) heading north (open sea ahead).</summary>
 		static Host Round(out GameObject sub, string platform = "editor")
 		{
-			Host host = Play.Start("terrain2", platform);
-			host.Wait(3f);
+			Host host = Play.Round(platform);
 			foreach (networkShip s in Object.FindObjectsOfType<networkShip>()) s.shootEnabled = false;
 			sub = PlayerManager.instance.player;
 			sub.transform.position = new Vector3(300f, 0f, 300f);
