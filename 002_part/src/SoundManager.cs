@@ -85,7 +85,7 @@ public class SoundManager : MonoBehaviour {
 
 	
 	public void playSound(string soundname){ playSound(soundname, Vector3.zero, 1f, 1f, false, null); }
-	public void playSound(string soundname, Vector3 pos, float newpitch = 1f, float newvolume = 1f, bool loop = false, Transform theParent = null){
+	public void playSound(string soundname, Vector3 pos, float newpitch, float newvolume, bool loop, Transform theParent){
 		GameObject go = null;
 
 		// sound 붙이려는 객체에 사운드 붙어 있으면 return
