@@ -31,8 +31,6 @@ namespace Example
 		public static Host Start(string scene = "menu2", string platform = "editor", string prefs = null)
 		{
 			if (prefs != null) Engine.PrefsPath = prefs;
-			// End the previous game first, so that no script still holds one of its objects as alive.
-			foreach (GameObject go in Engine.SceneObjects.ToList()) if (go.transform.parent == null) Engine.DestroyNow(go);
 			Engine.Reset();
 			switch (platform)
 			{
