@@ -26,7 +26,7 @@ namespace Example
 			Transform hud = HudRig(out Camera hc);
 			GameObject player = Prop("localPlayer", null, V(0f, 0f, 0f), typeof(CharacterController));
 			player.tag = "Player"; player.layer = 13;
-			Body(player, 1000f, false, true);
+			Body(player, 1000f);
 			move7 mv = player.AddComponent<move7>();
 			mv.cameraHud = hc;
 			mv.steerLeftOutline = Prop("steerLeftOutline", hud, V(-4f, -3f, 1f)); mv.steerLeftPad = Prop("steerLeftPad", hud, V(-4f, -3f, 0.9f));

@@ -297,7 +297,6 @@ namespace Tests
 			ExplosionManager xm = C<ExplosionManager>("ExplosionManager");
 			GameObject player = G("localPlayer");
 			Rigidbody rb = player.GetComponent<Rigidbody>();
-			rb.isKinematic = false;	// a body the blast can move (forces pass kinematic ones by)
 			xm.makeExplosion("torpedoXaboveWater", G("terrain"), new Vector3(0f, -8f, 100f), Quaternion.identity);
 			Assert.Equal(-0.5f, G("torpedoXaboveWater(Clone)").transform.position.y);
 			xm.makeExplosion("torpedoXbelowWaterTerrain", G("terrain"), player.transform.position + new Vector3(0f, -10f, 0f), Quaternion.identity);

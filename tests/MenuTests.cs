@@ -158,6 +158,9 @@ namespace Tests
 			Assert.True(M.hudscreenRate.activeSelf);
 			host.Tap("hudBtnExit");
 			Assert.Equal("exiting", State());
+			Assert.True(host.Quit);	// no ad to show: the exit goes on to Application.Quit at once
+			host.Tap("hudBtnExit");	// a second tap while exiting does nothing more
+			Assert.Single(Engine.Lines, l => l.Contains("END OF GAME FROM MAIN MENU"));
 			Play.NoErrors();
 		}
 

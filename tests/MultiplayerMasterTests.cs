@@ -117,6 +117,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void JoinGameWhoseRoomEmptiedCreatesARoomNamedFromTheWordListsThatTheNextJoinGameJoins()
+		{
+			using var server = Play.Server();
+			Host host = Play.Start();
+			Peer first = Bravo(null, "tap hudbtnMultiEnabled\ntype Pacific\ntap hudbtnFwd\nNAME");
+			Assert.True(Play.Until(host, () => PhotonNetwork.GetRoomList().Length == 1 && On("hudbtnMultiEnabled")));
+			host.Tap("hudbtnMultiEnabled");
+			host.Tap("hudbtnJoinGame");
+			host.Do("type Alpha");
+			host.Tap("hudbtnFwd");
+			first.Dispose();	// the room's only player leaves before this round connects
+			host.Tap("hudbtnSelectSub");
+			Assert.True(Play.Until(host, () => Engine.Lines.Contains(RoundUp)));
+			Assert.Contains("GameManager.OnPhotonRandomJoinFailed", Engine.Lines);
+			Assert.Matches("^[A-Z][a-z]+ [A-Z][a-z]+ ?$", PhotonNetwork.room.name);
+			using Peer second = Bravo(host, "tap hudbtnMultiEnabled\ntap hudbtnJoinGame\nNAME");
+			Assert.True(Play.Until(host, () => PhotonNetwork.room.playerCount == 2));
+			Play.NoErrors();
+		}
+
+		[Fact]
 		public void LosingTheServerRetriesThenPlaysSoloAsDoesARoundThatCannotConnect()
 		{
 			using (Play.Server())

@@ -167,6 +167,7 @@ namespace Tests
 			Assert.Equal(t, Time.time);
 			host.Do("key escape");
 			Assert.Equal(1f, Time.timeScale);
+			Assert.False(On("hudGui"));	// back to play, the gauges stay as the settings say
 			Play.NoErrors();
 		}
 

@@ -184,6 +184,7 @@ namespace Tests
 			host.Wait(2f);
 			Assert.False(straight.isActive);
 			Assert.False(straight.radarob.activeSelf);
+			Assert.InRange(straight.transform.position.y, 1000f, 2000f);	// parked above the origin, not left in the way
 			Play.NoErrors();
 		}
 

@@ -2621,6 +2621,7 @@ public class GameManager : Photon.MonoBehaviour
 			aa.instance.ppguagesOn = 0;
 			aa.instance.ppweaponsOn = 0;
 		}
+		showHudGui = aa.instance.ppguagesOn == 1;
 		
 		if (aa.instance.ppweaponsOn == 1)
 		{
@@ -3413,6 +3414,7 @@ public class GameManager : Photon.MonoBehaviour
 		if (PhotonNetwork.countOfRooms == 0)
 		{
 			print ("Gamemanager: no random rooms to join, try to create one...");
+			aa.instance.photonRoomName = aa.instance.RandRoomName();
 			joinOrCreateRoom ();
 		}
 	}

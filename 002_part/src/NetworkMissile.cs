@@ -180,11 +180,12 @@ public class NetworkMissile : MonoBehaviour
 				if (!isActive)
 						return;
 
-				// destroyMe clears isActive, but the rest of this frame still runs; syncState then
-				// returns early because of that flag.
+				// destroyMe parks the missile and clears isActive; the rest of this frame is skipped
+				// so the height clamp below does not pull it back to the origin.
 				if (Time.time > selfDestructTimeCount)
 				{
 						destroyMe ();
+						return;
 				}
 
 				Vector3 pos = this.transform.position;

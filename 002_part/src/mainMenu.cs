@@ -1310,6 +1310,7 @@ public class mainMenu: MonoBehaviour {
 		if (menustate != "exiting") {
 			menustate = "exiting";
 			print("Show Ad...");
+			OnFinishedWatchingAd_MainmenuExit();
 		}
 	}
 	

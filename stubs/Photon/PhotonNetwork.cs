@@ -116,7 +116,9 @@ public static class PhotonNetwork
 	}
 	public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
-		return offline ? EnterOfflineRoom(roomName, roomOptions, true) : Ask(PhotonWire.JoinOrCreate, roomName, roomOptions);
+		if (offline) return EnterOfflineRoom(roomName, roomOptions, true);
+		if (string.IsNullOrEmpty(roomName)) { Debug.LogError("PhotonNetwork.JoinOrCreateRoom: a room name is required"); return false; }
+		return Ask(PhotonWire.JoinOrCreate, roomName, roomOptions);
 	}
 	public static bool JoinRandomRoom()
 	{
