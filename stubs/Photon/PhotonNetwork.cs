@@ -59,7 +59,7 @@ public static class PhotonNetwork
 	public static bool inRoom { get { return current != null; } }
 	public static Room room { get { return current; } }
 	public static PhotonPlayer player { get { return local; } }
-	public static string playerName { get { return local.name; } set { local.name = value ?? string.Empty; } }
+	public static string playerName { get { return local.name; } }
 	public static bool isMasterClient { get { return offline || (current != null && current.masterId == local.ID); } }
 	public static PhotonPlayer[] playerList { get { return current == null ? new PhotonPlayer[0] : new List<PhotonPlayer>(current.players.Values).ToArray(); } }
 	public static bool isMessageQueueRunning { get; set; } = true;

@@ -132,6 +132,5 @@ public class RoomOptions
 
 public class TypedLobby
 {
-	public string name = string.Empty;
 	public static readonly TypedLobby Default = new TypedLobby();
 }

@@ -17,8 +17,6 @@ namespace PhotonServer
 		static Hub hub;
 		static readonly object gate = new object();
 
-		/// <summary>Where the running server listens (null when stopped).</summary>
-
 		/// <summary>Listens on the address in PHOTON_SERVER (127.0.0.1:5055 when unset).</summary>
 		public static IPEndPoint Start() { return Start(PhotonWire.Address()); }
 		/// <summary>Listens on 127.0.0.1:port (0 picks a free port; see the returned address).</summary>

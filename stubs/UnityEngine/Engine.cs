@@ -23,7 +23,6 @@ namespace UnityEngine
 			this.methodName = methodName;
 			stack.Push(routine);
 		}
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 	}
 
 	public static class Engine
@@ -52,7 +51,6 @@ namespace UnityEngine
 		public static bool Building { get { return building > 0; } }
 
 		public static event Action FrameUpdate;
-		public static event Action<float> FixedStep;
 		public static event Action Resetting;
 
 		public static IEnumerable<GameObject> SceneObjects
@@ -297,8 +295,6 @@ namespace UnityEngine
 			}
 		}
 		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat) { invokes.Add((target, method, Time.time + delay, repeat)); }
-		internal static void CancelInvokes(MonoBehaviour target, string method) { invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour target, string method) { return invokes.Exists(i => i.target == (object)target && i.method == method); }
 		static void RunInvokes()
 		{
 			foreach (var inv in invokes.ToArray())
@@ -372,7 +368,7 @@ namespace UnityEngine
 		}
 		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, hideFlags = source.hideFlags };
+			var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
 			go.selfActive = source.selfActive;
 			map[source] = go;
 			map[source.transform] = go.transform;
@@ -439,11 +435,6 @@ namespace UnityEngine
 		}
 
 		// ---- the frame ----
-		public static void Run(float seconds, float dt = 1f / 60f)
-		{
-			for (float t = 0f; t < seconds - 1e-4f && !QuitRequested; t += dt) Step(dt);
-		}
-
 		public static void Step(float dt = 1f / 60f)
 		{
 			WakePending();
@@ -458,7 +449,6 @@ namespace UnityEngine
 					Time.inFixedStep = true;
 					foreach (MonoBehaviour mb in Active<MonoBehaviour>()) if (mb.started && Has(mb, "FixedUpdate")) Call(mb, "FixedUpdate", null, false);
 					Guard(() => Physics.Simulate(Time.fixedDeltaTime));
-					Guard(() => FixedStep?.Invoke(Time.fixedDeltaTime));
 					Time.inFixedStep = false;
 				}
 			}

@@ -17,8 +17,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
@@ -33,8 +31,6 @@ namespace UnityEngine
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public class Rigidbody : Component
@@ -255,37 +251,31 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = new Vector3(1f, 1f, 1f);
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = size; }
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2f * radius, 2f * radius, 2f * radius); }
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = new Vector3(2f * radius, 2f * radius, 2f * radius); }
 		internal override bool Sphere(out Vector3 c, out float r)
 		{
-			c = transform.TransformPoint(center);
+			c = transform.position;
 			r = radius * MaxAbs(transform.lossyScale);
 			return true;
 		}
 	}
 
-	// The mesh is its sharedMesh, else the object's MeshFilter mesh; it counts as its local bounds (a unit box without one).
+	// The mesh is the object's MeshFilter mesh; it counts as its local bounds (a unit box without one).
 	public class MeshCollider : Collider
 	{
-		public Mesh sharedMesh;
 		public bool convex;
 
 		internal override void LocalBox(out Vector3 c, out Vector3 s)
 		{
-			Mesh m = sharedMesh;
-			if (m == null) {
-				MeshFilter mf = GetComponent<MeshFilter>();
-				m = mf != null ? mf.mesh : null;
-			}
+			MeshFilter mf = GetComponent<MeshFilter>();
+			Mesh m = mf != null ? mf.mesh : null;
 			Vector3[] v = m != null ? m.vertices : null;
 			if (v == null || v.Length == 0) {
 				c = Vector3.zero;
@@ -304,11 +294,10 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2f;
 
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius); }
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius); }
 
 		public CollisionFlags Move(Vector3 motion)
 		{

@@ -41,10 +41,9 @@ namespace UnityEngine
 		Vector3[] verts = new Vector3[0], norms = new Vector3[0];
 		Vector2[] uvs = new Vector2[0];
 		List<int[]> subs = new List<int[]> { new int[0] };
-		Bounds box;
 
 		// The arrays come and go as copies, as in Unity.
-		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); RecalculateBounds(); } }
+		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
 		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
 		public int[] triangles
@@ -55,27 +54,13 @@ namespace UnityEngine
 		public int subMeshCount
 		{
 			get { return subs.Count; }
-			set { while (subs.Count < value) subs.Add(new int[0]); if (value >= 1 && subs.Count > value) subs.RemoveRange(value, subs.Count - value); }
 		}
 		public int[] GetTriangles(int submesh) { return (int[])subs[submesh].Clone(); }
 		public void SetTriangles(int[] triangles, int submesh) { subs[submesh] = (int[])triangles.Clone(); }
-		public Bounds bounds { get { return box; } set { box = value; } }
-
-		public void RecalculateBounds()
-		{
-			if (verts.Length == 0) { box = new Bounds(Vector3.zero, Vector3.zero); return; }
-			Vector3 lo = verts[0], hi = verts[0];
-			foreach (Vector3 v in verts)
-			{
-				lo = new Vector3(Mathf.Min(lo.x, v.x), Mathf.Min(lo.y, v.y), Mathf.Min(lo.z, v.z));
-				hi = new Vector3(Mathf.Max(hi.x, v.x), Mathf.Max(hi.y, v.y), Mathf.Max(hi.z, v.z));
-			}
-			box = new Bounds((lo + hi) * 0.5f, hi - lo);
-		}
 
 		internal Mesh Copy()
 		{
-			return new Mesh { name = name, verts = verts, norms = norms, uvs = uvs, subs = subs.ToList(), box = box };
+			return new Mesh { name = name, verts = verts, norms = norms, uvs = uvs, subs = subs.ToList() };
 		}
 	}
 
@@ -92,7 +77,6 @@ namespace UnityEngine
 				if (!ownMesh && sharedMesh != null) { sharedMesh = sharedMesh.Copy(); ownMesh = true; }
 				return sharedMesh;
 			}
-			set { sharedMesh = value; ownMesh = true; }
 		}
 
 		protected internal override void OnClone() { ownMesh = false; }

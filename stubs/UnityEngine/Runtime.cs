@@ -60,11 +60,8 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Length; } }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(string name) { return held.Contains(KeyFor(name)); }
 		public static bool GetKeyDown(string name) { return down.Contains(KeyFor(name)); }
-		public static bool GetKeyUp(string name) { return up.Contains(KeyFor(name)); }
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
 		public static bool GetMouseButton(int button) { return buttons[button]; }
 		public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
@@ -182,7 +179,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) { return Engine.FindTemplate(path); }
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 	}
 
 	public static class Debug
@@ -190,9 +186,7 @@ namespace UnityEngine
 		public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Log(message); }
-		public static void LogWarning(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Log(message); Engine.Errors.Add(message?.ToString()); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception)
 		{
 			Engine.Errors.Add(exception.ToString());
@@ -208,6 +202,5 @@ namespace UnityEngine
 		public Ping(string address) { ip = address; }
 		public string ip { get; }
 		public bool isDone { get { return false; } }
-		public int time { get { return -1; } }
 	}
 }
