@@ -51,8 +51,7 @@ namespace Example
 			Body(missile);
 			Box(missile, 0.4f, 0.4f, 1.2f);
 			missile.AddComponent<missileScript>().target = target;
-			homer h = Prop("homer", null, V(0f, 5f, 60f)).AddComponent<homer>();
-			h.target = target.transform; h.explosion = T["homerExplosion"]; h.speed = 5f; h.autoDestroyAfter = 10f;
+			Prop("homer", null, V(0f, 5f, 60f)).AddComponent<homer>();
 			GameObject bounce = Make("testmissileParent");
 			bounce.transform.position = V(30f, 0f, 30f);
 			Prop("testmissile", bounce.transform, Vector3.zero, typeof(testmissile));
@@ -64,8 +63,6 @@ namespace Example
 			patrolSub ps = Prop("patrolSub", null, V(60f, -5f, 60f)).AddComponent<patrolSub>();
 			Body(ps.gameObject, 800f, false, true);
 			Box(ps.gameObject, 1.6f, 1.2f, 8f);
-			ps.subFirePointLeft = Make("subFirePointLeft", ps.transform);
-			ps.subFirePointLeft.transform.localPosition = V(-0.4f, 0f, 6f);
 			ps.patrolSubDestroyed = T["patrolSubDestroyed"];
 			ps.roamSpeed = 0.1f; ps.roamRotateSpeed = 0.5f; ps.chaseSpeed = 0.2f; ps.chaseRotateSpeed = 1f;
 			ps.timeCheckOb = 0.5f; ps.timeAvoid = 2f; ps.timeCoolDown = 2f; ps.torpedoForce = 5000f;
@@ -81,9 +78,7 @@ namespace Example
 			Box(ship, 6f, 4f, 30f);
 			shipMovement sh = ship.AddComponent<shipMovement>();
 			sh.center = shipMid.transform; sh.speed = 5f;
-			sh.gunBow = Prop("gunBow", ship.transform, V(0f, 3f, 10f)).transform; sh.gunStern = Prop("gunStern", ship.transform, V(0f, 3f, -10f)).transform;
-			sh.firePointBow = Make("firePointBow", sh.gunBow).transform; sh.firePointStern = Make("firePointStern", sh.gunStern).transform;
-			sh.barrelSmokeBow = Prop("barrelSmokeBow", sh.gunBow, Vector3.zero, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			sh.gunBow = Prop("gunBow", ship.transform, V(0f, 3f, 10f)).transform;
 			GameObject cargo = Prop("cargoShip", null, V(-80f, 0f, -80f));
 			Body(cargo, 5000f, false, true);
 			Box(cargo, 8f, 6f, 40f);
@@ -91,7 +86,6 @@ namespace Example
 			GameObject cargoMid = Make("cargoCentre");
 			cargoMid.transform.position = V(-80f, 0f, -150f);
 			sc.center = cargoMid.transform; sc.speed = 2f; sc.isMoving = true;
-			sc.chimneySmoke = Prop("chimneySmoke", cargo.transform, V(0f, 8f, 0f), typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			sc.model = Prop("cargoModel", cargo.transform, Vector3.zero);
 			sc.destroyedTexture = new Texture { name = "cargoDestroyed" };
 			Prop("cargoLight", cargo.transform, V(0f, 6f, 0f), typeof(Light));
@@ -149,8 +143,7 @@ namespace Example
 			Box(sweep, 2f, 2f, 2f).isTrigger = true;
 
 			// older network, salvage and singleton scripts
-			NetworkManager nm = View(Make("NetworkManager")).gameObject.AddComponent<NetworkManager>();
-			nm.time_shipCruisers = 20f;
+			View(Make("NetworkManager")).gameObject.AddComponent<NetworkManager>();
 			networkMan nman = View(Make("networkMan")).gameObject.AddComponent<networkMan>();
 			nman.msgtext = Text("networkManText", null);
 			GameObject np = Prop("networkParent", null, V(0f, 0f, -20f));
@@ -171,7 +164,6 @@ namespace Example
 			Singleton<timeSinceStart>("timeSinceStart");
 			Singleton<salvageScript>("salvageItem");
 			Prop("deadSub", null, V(-10f, -5f, 40f), typeof(deadSubScript));
-			Make("misc", null, null, -1, typeof(float2), typeof(scaleText), typeof(shipmissileScript));
 		}
 	}
 }

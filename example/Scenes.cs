@@ -172,9 +172,8 @@ namespace Example
 				ball.AddComponent<particleCollider>();
 				Template(shell);
 			}
-			// the extra scene's prefabs: a patrol sub's wreck and the old missile's explosion
+			// the extra scene's prefab: a patrol sub's wreck
 			Template(Prop("patrolSubDestroyed", null, Vector3.zero, typeof(deadSubScript)));
-			Template(Prop("homerExplosion", null, Vector3.zero, typeof(ParticleSystem)));
 		}
 		static void Template(GameObject go) { T[go.name] = Engine.Template(go); }
 
