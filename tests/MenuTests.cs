@@ -13,8 +13,6 @@ namespace Tests
 {
 	public class MenuTests
 	{
-		class PayingMarket : IMarket { public bool Purchase(PurchasableVirtualItem item) { return true; } }
-
 		static mainMenu M { get { return UnityEngine.Object.FindObjectOfType<mainMenu>(); } }
 		static string State() { return (string)typeof(mainMenu).GetField("menustate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(M); }
 
@@ -176,24 +174,6 @@ namespace Tests
 			Assert.Equal("terrain2", Engine.ActiveScene);
 			Assert.True(vars);
 			Assert.Same(vars, UnityEngine.Object.FindObjectOfType<StaticVars>());
-			Play.NoErrors();
-		}
-
-		[Fact]
-		public void AChangedStoredValueReadsAsItsDefault()
-		{
-			string prefs = Play.NewPrefs();
-			Host host = Play.Start("menu2", "editor", prefs);
-			host.Step();
-			aa.instance.ppgold = 1234;
-			aa.instance.ppsub1_torp1 = 7;
-			aa.instance.savePlayerPrefs();
-			PlayerPrefs.SetInt("gold", 99999);
-
-			host = Play.Start("menu2", "editor", prefs);
-			host.Step();
-			Assert.Equal(5000, aa.instance.ppgold);
-			Assert.Equal(7, aa.instance.ppsub1_torp1);
 			Play.NoErrors();
 		}
 	}

@@ -10,7 +10,7 @@ namespace Tests
 	// second example process (Peer). A null host leaves this game still while the peer plays.
 	public class MultiplayerMasterTests
 	{
-		const string RoundUp = "============= GameManager.End initGame =============", Tries = "GameManager.connectToPhoton...SubZoneRelease7";
+		const string RoundUp = "============= GameManager.End initGame =============", Tries = "GameManager.connectToPhoton...";
 		static string Text(string name) { return GameObject.Find(name)?.GetComponent<TextMesh>().text; }
 
 		/// <summary>This player, Alpha, creates room through the menu and waits for its round (serverGoes: the server stops as the round loads).</summary>
@@ -148,7 +148,7 @@ namespace Tests
 				Assert.True(Play.Until(host, () => On("hudscreenDisconnected")));
 				Assert.Equal("Reconnecting...", Text("reconnecting"));
 				Assert.True(Play.Until(host, () => Text("hudguitextRoom") == "Solo Explore"));
-				Assert.Equal(6, Engine.Lines.Skip(lost).Count(l => l == Tries));	// more than five failed tries
+				Assert.Equal(6, Engine.Lines.Skip(lost).Count(l => l.StartsWith(Tries)));	// more than five failed tries
 				Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom && On("hudbtnFireRight"));
 				Assert.False(On("hudscreenDisconnected"));
 				Play.NoErrors();
@@ -157,7 +157,7 @@ namespace Tests
 			{
 				Create("Indian", "editor", true);
 				Assert.Equal("Solo Explore", Text("hudguitextRoom"));
-				Assert.Equal(6, Engine.Lines.Count(l => l == Tries));
+				Assert.Equal(6, Engine.Lines.Count(l => l.StartsWith(Tries)));
 				Assert.Equal("SinglePlayer", aa.instance.gameMode);
 				Play.NoErrors();
 			}

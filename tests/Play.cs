@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Example;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,9 @@ namespace Tests
 {
 	static class Play
 	{
+		/// <summary>A store market that pays every purchase.</summary>
+		public class PayingMarket : IMarket { public bool Purchase(PurchasableVirtualItem item) { return true; } }
+
 		public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"); }
 
 		/// <summary>Starts a scene as the example does; prefs null gives the test an empty profile of its own.</summary>

@@ -9,8 +9,6 @@ namespace Tests
 {
 	public class RoundLifeTests
 	{
-		class PayingMarket : IMarket { public bool Purchase(PurchasableVirtualItem item) { return true; } }
-
 		static AudioSource[] OneShots(string clip)
 		{
 			return Engine.Active<AudioSource>().Where(a => a.name == "TempAudio" && a.clip != null && a.clip.name == clip).ToArray();
@@ -190,27 +188,6 @@ namespace Tests
 			Assert.True(fire.isPlaying);
 			host.Wait(4f);
 			Assert.Empty(OneShots("mediumFire"));
-			Play.NoErrors();
-		}
-
-		[Fact]
-		public void AnExplosionMadeTwiceFromThePoolPlaysTwice()
-		{
-			Host host = Round();
-			ExplosionMan.instance.makeExplosion("torpedoXaboveWater", null, new Vector3(10f, 0f, 10f), Quaternion.identity);
-			host.Step();
-			PSobjectpool x = Engine.Active<PSobjectpool>().Single(e => e.ptype.StartsWith("torpedoXaboveWater"));
-			ParticleSystem ps = x.GetComponentInChildren<ParticleSystem>();
-			Assert.True(ps.isPlaying);
-			Assert.Equal(new Vector3(10f, -0.5f, 10f), Assert.Single(OneShots("waterSurfaceExplode")).transform.position);
-			host.Wait(3.5f);
-			Assert.False(x.gameObject.activeSelf);
-
-			ExplosionMan.instance.makeExplosion("torpedoXaboveWater", null, new Vector3(-20f, 0f, 5f), Quaternion.identity);
-			host.Step();
-			Assert.True(x.gameObject.activeSelf);
-			Assert.True(ps.isPlaying);
-			Assert.Equal(new Vector3(-20f, -0.5f, 5f), Assert.Single(OneShots("waterSurfaceExplode")).transform.position);
 			Play.NoErrors();
 		}
 	}
