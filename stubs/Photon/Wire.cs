@@ -19,13 +19,13 @@ internal sealed class WireFloats
 internal static class PhotonWire
 {
 	// client -> server operations
-	public const byte Hello = 1, JoinLobby = 2, CreateRoom = 3, JoinRoom = 4, JoinOrCreate = 5, JoinRandom = 6,
+	public const byte Hello = 1, JoinLobby = 2, CreateRoom = 3, JoinOrCreate = 5, JoinRandom = 6,
 		LeaveRoom = 7, SetProps = 8, SetMaster = 9, Raise = 10;
 	// server -> client messages
 	public const byte Welcome = 20, LobbyJoined = 21, RoomList = 22, Joined = 23, OpFailed = 24, PlayerJoined = 25,
 		PlayerLeft = 26, PropsChanged = 27, MasterChanged = 28, Event = 29, Left = 30;
 	// receivers of a raised event
-	public const int ToOthers = 0, ToAll = 1, ToMaster = 2;
+	public const int ToOthers = 0, ToMaster = 2;
 
 	public const string AddressVariable = "PHOTON_SERVER";
 	public const string DefaultAddress = "127.0.0.1:5055";

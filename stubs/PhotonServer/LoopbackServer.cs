@@ -165,7 +165,6 @@ namespace PhotonServer
 					Send(p, PhotonWire.LobbyJoined, Listing());
 					break;
 				case PhotonWire.CreateRoom:
-				case PhotonWire.JoinRoom:
 				case PhotonWire.JoinOrCreate:
 				case PhotonWire.JoinRandom:
 					Join(p, code, v);
@@ -201,9 +200,6 @@ namespace PhotonServer
 				case PhotonWire.JoinRandom:
 					foreach (Room each in rooms.Values) if (each.open && each.visible && !each.Full) { r = each; break; }
 					if (r == null) { Send(p, PhotonWire.RoomList, Listing()); Fail(p, op, "No match found"); return; }
-					break;
-				case PhotonWire.JoinRoom:
-					if (!rooms.TryGetValue(name, out r)) { Fail(p, op, "Game does not exist"); return; }
 					break;
 				case PhotonWire.JoinOrCreate:
 					rooms.TryGetValue(name, out r);
@@ -277,7 +273,7 @@ namespace PhotonServer
 			byte[] frame = PhotonWire.Frame(PhotonWire.Event, code, from.actor, data);
 			if (cache) r.cache.Add((from.actor, frame));
 			foreach (Peer q in r.players)
-				if (target == PhotonWire.ToAll || (target == PhotonWire.ToOthers && q != from) || (target == PhotonWire.ToMaster && q.actor == r.master))
+				if ((target == PhotonWire.ToOthers && q != from) || (target == PhotonWire.ToMaster && q.actor == r.master))
 					Post(q, frame);
 		}
 
