@@ -30,14 +30,16 @@ namespace Tests
 			return host;
 		}
 
-		/// <summary>This player, Alpha, joins the peer's room (join random) through the menu.</summary>
-		static void Join(Host host)
+		/// <summary>This player, Alpha, joins the peer's room (join random) through the menu (leaving: that room's only player,
+		/// who leaves before this round connects).</summary>
+		static void Join(Host host, Peer leaving = null)
 		{
 			Assert.True(Play.Until(host, () => PhotonNetwork.GetRoomList().Length == 1 && On("hudbtnMultiEnabled")));
 			host.Tap("hudbtnMultiEnabled");
 			host.Tap("hudbtnJoinGame");
 			host.Do("type Alpha");
 			host.Tap("hudbtnFwd");
+			leaving?.Dispose();
 			host.Tap("hudbtnSelectSub");
 			Assert.True(Play.Until(host, () => Engine.Lines.Contains(RoundUp)));
 		}
@@ -121,15 +123,7 @@ namespace Tests
 		{
 			using var server = Play.Server();
 			Host host = Play.Start();
-			Peer first = Bravo(null, "tap hudbtnMultiEnabled\ntype Pacific\ntap hudbtnFwd\nNAME");
-			Assert.True(Play.Until(host, () => PhotonNetwork.GetRoomList().Length == 1 && On("hudbtnMultiEnabled")));
-			host.Tap("hudbtnMultiEnabled");
-			host.Tap("hudbtnJoinGame");
-			host.Do("type Alpha");
-			host.Tap("hudbtnFwd");
-			first.Dispose();	// the room's only player leaves before this round connects
-			host.Tap("hudbtnSelectSub");
-			Assert.True(Play.Until(host, () => Engine.Lines.Contains(RoundUp)));
+			Join(host, Bravo(null, "tap hudbtnMultiEnabled\ntype Pacific\ntap hudbtnFwd\nNAME"));
 			Assert.Contains("GameManager.OnPhotonRandomJoinFailed", Engine.Lines);
 			Assert.Matches("^[A-Z][a-z]+ [A-Z][a-z]+ ?$", PhotonNetwork.room.name);
 			using Peer second = Bravo(host, "tap hudbtnMultiEnabled\ntap hudbtnJoinGame\nNAME");
