@@ -27,7 +27,7 @@ public class floater_multipoint : MonoBehaviour
 	{
 		if (this.bPoints[0] == null)
 		{
-			this.bPoints[0].transform.position = base.transform.position;
+			this.bPoints[0] = base.transform;
 		}
 	}
 

@@ -30,7 +30,7 @@ public class floater_raycast : MonoBehaviour
 	{
 		if (this.bPoints[0] == null)
 		{
-			this.bPoints[0].transform.position = base.transform.position;
+			this.bPoints[0] = base.transform;
 		}
 	}
 

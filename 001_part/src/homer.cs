@@ -44,8 +44,8 @@ public class homer : MonoBehaviour
 		position2.y = newY;
 		base.transform.position = position2;
 		// Shrinks the radius by one unit per second, so the default of 10 reaches zero after about
-		// ten seconds.
-		this.unit -= Time.deltaTime;
+		// ten seconds and stays there.
+		this.unit = Mathf.Max(0f, this.unit - Time.deltaTime);
 	}
 
 	public virtual void Main()

@@ -221,18 +221,17 @@ public class Buoyancy : MonoBehaviour {
 						float vz = bounds.min.z + bounds.size.z / slicesPerAxis * (0.5f + z);
 
 						Vector3 point = transform.InverseTransformPoint(new Vector3(vx, vy, vz));
-						if(PointIsInsideMeshCollider(thisMeshCollider, point)) {
+						if(PointIsInsideMeshCollider(thisMeshCollider, new Vector3(vx, vy, vz))) {
 							list.Add(point);
 						}
 					}
 				}
 			}
 
-			// If no grid point lies inside the mesh, the bounds centre becomes the only sample.
-			// While the transform is at identity, this centre is the same in world and local
-			// space.
+			// If no grid point lies inside the mesh, the bounds centre, in local space, becomes the
+			// only sample.
 			if(list.Count == 0) { // Ensure there will be at least one point
-				list.Add(bounds.center);
+				list.Add(transform.InverseTransformPoint(bounds.center));
 			}
 
 
@@ -387,6 +386,7 @@ public class Buoyancy : MonoBehaviour {
 				Vector3 resultant = localDampingForce + Mathf.Sqrt(k) * localArchimedesForce;
 				
 				GetComponent<Rigidbody>().AddForceAtPosition(resultant, pointInWorldSpace);
+				forces.Add(new[] { pointInWorldSpace, resultant }); // for the gizmos
 				
 
 			}

@@ -28,7 +28,7 @@ public class EllipticalPath : MonoBehaviour
 		if(!localPlayer){
 			localPlayer = GameObject.Find("localPlayer");
 		}
-		float dist = Vector3.Distance(transform.position,localPlayer.transform.position);
+		float dist = localPlayer ? Vector3.Distance(transform.position,localPlayer.transform.position) : Mathf.Infinity;
 		if(dist<60f)playerInRange = true;
 
 		if(playerInRange){

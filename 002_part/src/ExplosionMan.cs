@@ -1,8 +1,9 @@
 /*
  * Spawns pooled particle prefabs chosen by a type name and pushes the local player near
  * explosions. The spawn methods store the object they create in PSgo. applyXforceToPlayer saves
- * the distance in dist and schedules shakeCamera by name, so shakeCamera reads whatever the latest
- * call stored. Fires are attached to a parent object so they move with it.
+ * the distance in dist only when it schedules shakeCamera by name, so a blast too far to shake the
+ * player leaves a pending shake's distance as it was. Fires are attached to a parent object so they
+ * move with it.
  */
 using UnityEngine;
 public class ExplosionMan : MonoBehaviour {
@@ -188,15 +189,16 @@ public class ExplosionMan : MonoBehaviour {
 		
 		if(localPlayer)
 		{
-			dist = Vector3.Distance(localPlayer.transform.position,pos);
+			float blastDist = Vector3.Distance(localPlayer.transform.position,pos);
 			if(hitObject == PlayerManager.instance.player)
 			{ 
 				print("explosion apply force localplayer...");	 
+				dist = blastDist;
 				// Invoke finds the method by its string name, so renaming shakeCamera breaks this
 				// call.
 				Invoke("shakeCamera", 0.1f);
 			}
-			else if(dist<50.0f) Invoke("shakeCamera", dist/50f);	
+			else if(blastDist<50.0f) { dist = blastDist; Invoke("shakeCamera", dist/50f); }
 		}
 		
 	} //------------applyxforcetoplayer
@@ -206,8 +208,7 @@ public class ExplosionMan : MonoBehaviour {
 		
 		
 		// The strength scales with 50 - dist. At a distance of 10, the backward force is 40 * 1000
-		// = 40000, and the random torque is up to ±4000 on x and ±2000 on y. If dist is over 50,
-		// the factor turns negative.
+		// = 40000, and the random torque is up to ±4000 on x and ±2000 on y.
 		float torqueF = 50 ;
 		float forceMult = 1000.0f ;
 		

@@ -1,8 +1,8 @@
 /*
  * Spawns a pooled particle prefab chosen by a string key at a hit point, and for most torpedo hits
  * schedules a delayed push and random spin on the object named "localPlayer". PSgo holds the most
- * recently spawned effect. applyXforceToPlayer writes the blast distance into dist, and
- * shakeCamera reads whatever dist holds when the Invoke runs.
+ * recently spawned effect. applyXforceToPlayer writes the blast distance into dist only when it
+ * schedules a push, and shakeCamera reads whatever dist holds when the Invoke runs.
  */
 using UnityEngine;
 
@@ -91,13 +91,15 @@ public class ExplosionManager : MonoBehaviour {
 		// is scheduled.
 		if (!localPlayer) localPlayer=GameObject.Find("localPlayer");
 		if (localPlayer) {
-			dist=Vector3.Distance(localPlayer.transform.position,pos);
+			float blastDist=Vector3.Distance(localPlayer.transform.position,pos);
 			if (hitObject.name=="localPlayer") {
+				dist=blastDist;
 				Invoke("shakeCamera",0.1f); // delayed shake with force
 			}
-			else if (dist<50) {
+			else if (blastDist<50) {
 				// The delay grows with distance: a blast 25 units away waits 0.5 s, and at 50 or
 				// more nothing happens.
+				dist=blastDist;
 				Invoke("shakeCamera",dist/50f);
 			}
 		}

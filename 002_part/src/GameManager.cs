@@ -811,8 +811,8 @@ public class GameManager : Photon.MonoBehaviour
 				checkDepth ();
 				
 				
-				coolDownLeft -= Time.fixedDeltaTime;
-				coolDownRight -= Time.fixedDeltaTime;
+				coolDownLeft -= Time.deltaTime;
+				coolDownRight -= Time.deltaTime;
 				
 				if (playerState == "active") {		
 					if (platform != "android" && Input.GetKeyDown ("space"))
@@ -1924,6 +1924,7 @@ public class GameManager : Photon.MonoBehaviour
 		StopCoroutine ("periscopeRaycast");
 		
 		subMode = "normal";
+		periscopeActive = false;
 		hudPeriscope.active = false;
 		hudNonPeriscopeButtons.active = true;
 		
@@ -2618,6 +2619,7 @@ public class GameManager : Photon.MonoBehaviour
 		else
 		{
 			hudControls.active = false;
+			hudGui.active = false;
 			aa.instance.ppguagesOn = 0;
 			aa.instance.ppweaponsOn = 0;
 		}
@@ -3019,7 +3021,7 @@ public class GameManager : Photon.MonoBehaviour
 		
 		if (speedBoostAmount > 400)
 		{
-			speedBoostAmount = 300;
+			speedBoostAmount = 400;
 		}
 		
 		speedBoostTimeCount = Time.time + speedBoostTime;
@@ -3410,13 +3412,10 @@ public class GameManager : Photon.MonoBehaviour
 	{
 		print ("GameManager.OnPhotonRandomJoinFailed");
 
-		//no random rooms, create one of my own:
-		if (PhotonNetwork.countOfRooms == 0)
-		{
-			print ("Gamemanager: no random rooms to join, try to create one...");
-			aa.instance.photonRoomName = aa.instance.RandRoomName();
-			joinOrCreateRoom ();
-		}
+		//no random room to join (none, or all full): create one of my own
+		print ("Gamemanager: no random rooms to join, try to create one...");
+		aa.instance.photonRoomName = aa.instance.RandRoomName();
+		joinOrCreateRoom ();
 	}
 	
 	void OnPhotonMaxCccuReached()

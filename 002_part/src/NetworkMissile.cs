@@ -282,7 +282,7 @@ public class NetworkMissile : MonoBehaviour
 								
 								
 								targetRotation = transform.rotation;
-								targetRotation.x = 0;
+								targetRotation = Quaternion.Euler (0f, targetRotation.eulerAngles.y, targetRotation.eulerAngles.z);
 								transform.rotation = targetRotation;
 								
 
@@ -375,9 +375,9 @@ public class NetworkMissile : MonoBehaviour
 						return;
 
 				
-				// The tag tested belongs to this missile, not to the collider; the collider is
+				// Entering a volume tagged water explodes the missile there; the collider is
 				// passed to the explosion.
-				if (this.gameObject.tag == "water")
+				if (collider.gameObject.tag == "water")
 				{
 						// Cleared before the explosion, so later trigger or collision callbacks
 						// are ignored.

@@ -79,7 +79,7 @@ public class NetworkRB : Photon.MonoBehaviour
 
 	void OnPhotonSerializeView(PhotonStream stream,PhotonMessageInfo info)
 	{
-		if ((Time.time > sendingTimeCount))
+		if (!stream.isWriting || (Time.time > sendingTimeCount))
 		{
 			
 		sendingTimeCount = Time.time + sendingTime;

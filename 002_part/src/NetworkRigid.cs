@@ -22,9 +22,9 @@ public class NetworkRigid : Photon.MonoBehaviour
 		{
 				//Local player, we handle our own movement
 				}
-		else
+		else if(this.gotFirstUpdate)
 		{
-			//Remote player, ...
+			//Remote player, once the first state has come
 
 			//Update the position with the new position so it will interpolate when recieved
 			this.GetComponent<Rigidbody>().MovePosition(Vector3.Lerp(this.GetComponent<Rigidbody>().position, this.realPosition, Time.deltaTime * poslerptime));

@@ -894,7 +894,7 @@ public class PlayerManager : Photon.MonoBehaviour
 					}
 					else
 					{
-						subno = getModelName((int)p.customProperties["model"]);
+						subno = getModelName(p.customProperties["model"] is int model ? model : 0);	// none until the player publishes it
 					}
 					
 					child.GetComponent<TextMesh>().text = subno;

@@ -51,6 +51,7 @@ public class SoomlaManager : MonoBehaviour {
 			DontDestroyOnLoad(this);
 		} else {
 			if(this != Me){
+				StoreEvents.OnSoomlaStoreInitialized -= onSoomlaStoreInitialized;
 				Destroy(gameObject);
 			}
 		}
@@ -82,8 +83,8 @@ public class SoomlaManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Cached once. OnItemPurchased calls into it when callingProgram is "mainmenu", so a
-		// mainMenu object must exist in the scene where this Start runs.
+		// Cached here, and found again in OnItemPurchased once that menu is gone, so a menu
+		// loaded later gets its success callback too.
 		mainmenu = (mainMenu)FindObjectOfType (typeof(mainMenu));
 		// Registers the goods from SubzoneAssets; the purchase, price and balance methods below
 		// depend on this.
@@ -207,6 +208,7 @@ public class SoomlaManager : MonoBehaviour {
 
 				if (callingProgram == "mainmenu")
 				{
+					if (mainmenu == null) mainmenu = (mainMenu)FindObjectOfType (typeof(mainMenu));
 					// The three single submarines share one success callback; the all-subs bundle
 					// has its own.
 					switch (item.ItemId) 

@@ -11,6 +11,7 @@ public class SoundManager : MonoBehaviour {
 			}
 			if (s_Instance == null){
 				GameObject obj = new GameObject("SoundManager");
+				for (int i = 0; i < 9; i++) obj.AddComponent<AudioSource>();	// the nine effect sources Start takes
 				s_Instance = obj.AddComponent(typeof(SoundManager)) as SoundManager;
 				Debug.Log ("Could not locate an SoundManaer object.  SoundManager was Generated Automaticly.");
 			}
@@ -198,7 +199,7 @@ public class SoundManager : MonoBehaviour {
 		smp.volume = newvolume;
 		smp.Play ();
 		if (loop == false) {
-			Destroy(go, smp.clip.length);		
+			Destroy(go, smp.clip != null ? smp.clip.length : 0f);		
 		}
 
 	}
@@ -262,7 +263,9 @@ public class SoundManager : MonoBehaviour {
 
 		switch (sound) {
 		case "underwater":
-			if(soundUnderwater.volume>0){
+			// Asked every frame above water, each fade starts where the last one is, so the volume
+			// only nears 0: once nearly silent the source stops, and a later play fades it in again.
+			if(soundUnderwater.volume>0.01f){
 				nvol = soundUnderwater.volume;
 				LeanTween.value( gameObject, (float x)=>{soundUnderwater.volume = x;}, nvol, 0f, 0.5f );
 			}
@@ -271,7 +274,7 @@ public class SoundManager : MonoBehaviour {
 			}
 			break;
 		case "surface":
-			if(soundWind.volume>0){
+			if(soundWind.volume>0.01f){	// as underwater, asked every frame below water
 				nvol = soundWind.volume;
 				LeanTween.value( gameObject, (float x)=>{soundWind.volume = x;}, nvol, 0f, 0.5f );
 			}
@@ -281,7 +284,7 @@ public class SoundManager : MonoBehaviour {
 			break;
 		case "salvaging":
 			if(soundSalvage.volume>0){
-				LeanTween.value( gameObject, (float x)=>{soundSalvage.volume = x;}, 1f, 0, 2f );
+				LeanTween.value( gameObject, (float x)=>{soundSalvage.volume = x;}, soundSalvage.volume, 0, 2f ).setOnComplete(soundSalvage.Stop);
 			}
 			else {
 				soundSalvage.Stop();

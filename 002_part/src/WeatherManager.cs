@@ -183,6 +183,8 @@ public class WeatherManager : Photon.MonoBehaviour
 				break;
 			case "mediumMist" :
 				mistFar.active=true;
+				if (LeanTween.isTweening(this.mistNear)) LeanTween.cancel(this.mistNear);
+				if (LeanTween.isTweening(this.mistNearNight)) LeanTween.cancel(this.mistNearNight);
 				if (dayTime==true){
 					animateLightMist1();
 					mistNear.active=true;
@@ -193,8 +195,6 @@ public class WeatherManager : Photon.MonoBehaviour
 					mistNear.active=false;
 					mistNearNight.active=true;
 				}
-				if (LeanTween.isTweening(this.mistNear)) LeanTween.cancel(this.mistNear);
-				if (LeanTween.isTweening(this.mistNearNight)) LeanTween.cancel(this.mistNearNight);
 				if (LeanTween.isTweening(camFogDay)) LeanTween.cancel(camFogDay);
 				LeanTween.alpha(camFogDay , 0f,2f);
 				animateHeavyMist1();

@@ -101,7 +101,7 @@ public class aa : MonoBehaviour
 		
 		bootsequence = 0;		
 		getPlatform();
-		getDisplay();
+		if (Application.platform == RuntimePlatform.Android) getDisplay();	// the Java bridge is there on Android alone
 		getDeviceSettings();
 		getPlayerPrefs();
 		

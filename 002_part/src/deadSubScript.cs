@@ -78,8 +78,8 @@ public class deadSubScript : MonoBehaviour {
 	void setSalvageItems(float chance){ //chance=0-100
 		string l_items = string.Empty;
 		for(int i=0; i<10; i++){ //10 salvage items
-			if(Random.Range(0,100) > chance){
-				l_items += Random.Range(0,9).ToString();
+			if(Random.Range(0,100) < chance){
+				l_items += Random.Range(1,10).ToString();
 			}else{
 				l_items += "0";
 			}

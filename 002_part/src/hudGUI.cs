@@ -39,9 +39,9 @@ public class hudGUI : MonoBehaviour {
 			
 			//Depth
 			Vector3 pos1 = GameManager.instance.player.transform.position;
-			// Depth to bottom and its warning are refreshed only inside this check, so they stay
-			// unchanged while the player moves only horizontally.
-			if(pos1.y != lastPos.y)
+			// Any move refreshes depth, depth to bottom and its warning, since the bottom changes
+			// under a player that moves only horizontally.
+			if(pos1 != lastPos)
 			{
 				lastPos = GameManager.instance.player.transform.position;
 				textDepth.text = Mathf.Abs(lastPos.y).ToString("F2");	
@@ -60,17 +60,17 @@ public class hudGUI : MonoBehaviour {
 			
 			//Angle
 			Vector3 pos2 = GameManager.instance.player.transform.eulerAngles;
-			// eulerAngles already lie in 0 to 360, so Abs changes nothing, and a pitch of -10
-			// degrees reads 350.00.
+			// eulerAngles lie in 0 to 360, so the pitch is taken as -180 to 180 first, and a pitch
+			// of -10 degrees reads 10.00.
 			if(pos2.x != lastAngle.x)
 			{
 				lastAngle = GameManager.instance.player.transform.eulerAngles;
-				textAngle.text = Mathf.Abs(lastAngle.x).ToString("F2");
+				textAngle.text = Mathf.Abs(Mathf.DeltaAngle(0f, lastAngle.x)).ToString("F2");
 			}
 			
 			//Heading
-			heading = -GameManager.instance.player.transform.rotation.eulerAngles.y;			
-			// Heading is the negated yaw, so it reads from 0 down to just above -360.
+			heading = GameManager.instance.player.transform.rotation.eulerAngles.y;			
+			// Heading is the yaw, a compass heading from 0 to just under 360.
 			if(heading != lastHeading)
 			{
 				lastHeading = heading;

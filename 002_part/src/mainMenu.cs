@@ -506,7 +506,7 @@ public class mainMenu: MonoBehaviour {
 		connectionError = "could not connect to photon server";
 		connectedToPhoton = false;
 		print(networkstate);
-		menustate = "start";
+		if (shouldTryToConnect) menustate = "start";	// Solo stops the tries and needs no server
 	}
 	
 	void getRooms() {

@@ -116,7 +116,7 @@ public class missileScript : MonoBehaviour
 	void OnTriggerEnter(Collider collider)
 	{
 		
-		if(gameObject.tag == "water"){
+		if(collider.gameObject.tag == "water"){
 			isActive = false;
 			ExplosionMan.instance.makeExplosion("torpedoXaboveWater",collider.gameObject,transform.position,Quaternion.identity);
 			destroyMe();

@@ -47,6 +47,12 @@ public class move7 : MonoBehaviour
 		case RuntimePlatform.WindowsEditor:
 			platform = "editor";
 			break;
+		case RuntimePlatform.IPhonePlayer:	// touch, as on android
+			platform = "android";
+			break;
+		default:	// mouse and keys, as on windows
+			platform = "windows";
+			break;
 		}
 		
 		outlinePosLeft = steerLeftPad.transform.position;

@@ -50,6 +50,7 @@ public class networkDestroyed : Photon.MonoBehaviour
 		subTyphoonDestroyed.active = false;
 		subSeawolfDestroyed.active = false;
 		subBoreiDestroyed.active = false;
+		subAkulaDestroyed.active = false;
 		switch(subNum){
 		case 1:
 			subShangDestroyed.active = true;
@@ -68,6 +69,9 @@ public class networkDestroyed : Photon.MonoBehaviour
 			break;
 		case 6:
 			subBoreiDestroyed.active = true;
+			break;
+		case 7:
+			subAkulaDestroyed.active = true;
 			break;
 		}
 		sendingTime = Random.Range(1f,3f);

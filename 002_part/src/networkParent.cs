@@ -36,7 +36,7 @@ public class networkParent : Photon.MonoBehaviour
 		if(aa.instance.gameMode == "SinglePlayer")
 				return;
 		if(PhotonNetwork.isMasterClient){
-			transform.Translate(transform.forward * 2f * Time.deltaTime);
+			transform.Translate(Vector3.forward * 2f * Time.deltaTime);
 		}else if(gotFirstFrame){
 			SyncedMovement();
 		}

@@ -348,6 +348,7 @@ public class networkShip : Photon.MonoBehaviour
 
 			Quaternion q = transform.rotation;
 			q.x = 0;
+			q.z = 0;
 			transform.rotation = q;
 			
 			GetComponent<Rigidbody>().drag = 0;

@@ -193,8 +193,8 @@ public class patrolSub : MonoBehaviour {
 	    Vector3 forwardLeft 	= tr.TransformDirection(-Vector3.right) * 300;
 	    Vector3 forwardRight 	= tr.TransformDirection(Vector3.right) * 300;
 	    
-	    float forwardLeftDist = 0.0f;
-        float forwardRightDist = 0.0f;
+	    float forwardLeftDist = Mathf.Infinity;	// a side whose ray hits nothing is open
+        float forwardRightDist = Mathf.Infinity;
 
 	    if (Physics.Raycast(tr.position, forward, out hit, obstacleDistance))
 	    {
@@ -250,7 +250,7 @@ public class patrolSub : MonoBehaviour {
 		
 		pos.y = 0;
 
-		targetPos = pos;
+		targetPos = tr.position + pos;
 		
 		timeOnHeading = Time.time;
 	}
@@ -260,16 +260,16 @@ public class patrolSub : MonoBehaviour {
 		Vector3 pos = Vector3.zero;
 	
 		if(dir == "left")
-			pos = tr.right * 300;
-		if(dir == "right")
 			pos = -tr.right * 300;
+		if(dir == "right")
+			pos = tr.right * 300;
 			
 		pos.x = pos.x + UnityEngine.Random.Range(-10f,10f);
 		pos.z = pos.z + UnityEngine.Random.Range(-10f,10f);
 		
 		pos.y = 0;
 
-		targetPos = pos;
+		targetPos = tr.position + pos;
 		
 		timeOnHeading = Time.time;	
 	}
@@ -317,6 +317,8 @@ public class patrolSub : MonoBehaviour {
 			else 
 				state = "roam";
 		}
+		else 
+			state = "roam";
 	}
 
 	void fireGun()

@@ -15,6 +15,8 @@ public class radarUV : MonoBehaviour {
 	public int atlasXCol = 1;
 	public int atlasYRow = 2;
 	
+	private Vector2[] meshUV;	// the mesh's own UVs, read at the first setUV
+	
 	void Awake() {
 		setUV(atlasXCol, atlasYRow);
 	}
@@ -22,7 +24,8 @@ public class radarUV : MonoBehaviour {
 	/// <summary>
 	/// Columns count from the left and rows from the top, both starting at 1. With numRowsCols 2,
 	/// column 1 and row 2 give offsets 0 and 0, the bottom-left cell. A zero argument keeps that
-	/// axis's current offset. Each UV is shrunk by numRowsCols and then shifted by the offsets.
+	/// axis's current offset. Each of the mesh's own UVs is shrunk by numRowsCols and then shifted by
+	/// the offsets.
 	/// </summary>
 	public void setUV(int XCol , int YRow) {
 		
@@ -36,7 +39,8 @@ public class radarUV : MonoBehaviour {
 		}
 		
 		Vector2[] atlasCordinates = new Vector2[GetComponent<MeshFilter>().mesh.vertices.Length];
-		atlasCordinates = GetComponent<MeshFilter>().mesh.uv;
+		if(meshUV == null) meshUV = GetComponent<MeshFilter>().mesh.uv;
+		atlasCordinates = (Vector2[])meshUV.Clone();
 		for(int i =0; i < atlasCordinates.Length; i++) {
 			atlasCordinates[i] = new Vector2(
 				atlasCordinates[i].x / numRowsCols + xOffset,

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	// Knows the activity -> window manager -> display chain and fills a DisplayMetrics from Screen.width/height
-	// and Dpi, so a display measures pixels / Dpi inches.
+	// and Dpi, so a display measures pixels / Dpi inches. Off Android there is no Java VM, and making one throws.
 	public class AndroidJavaObject
 	{
 		// Host side: the stand-in device's dots per inch.
@@ -15,7 +15,11 @@ namespace UnityEngine
 		readonly string className;
 		readonly Dictionary<string, object> fields = new Dictionary<string, object>();
 
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			if (Application.platform != RuntimePlatform.Android) throw new Exception("JNI: no Java VM on " + Application.platform);
+			this.className = className;
+		}
 
 		public T Get<T>(string fieldName)
 		{
