@@ -143,6 +143,18 @@ namespace Tests
 			Taps(host, "hudbtnSolo", "hudbtnSpecial");
 			Assert.Equal("123456", aa.instance.ppsubsUnlocked);
 			Assert.Equal("123456", EncryptedPlayerPrefs.GetString("subsUnlocked"));
+
+			// back at the menu from a round, a bought sub still reaches the menu now on screen
+			host = Menu();
+			Taps(host, "hudbtnSolo", "hudbtnSelectSub");
+			host.Wait(3f);
+			host.Do("key escape");
+			host.Tap("hudbtnMainMenu");
+			host.Wait(11f);
+			SoomlaStore.Market = new PayingMarket();
+			Taps(host, "hudbtnSolo", "hudbtnFwd", "hudbtnFwd", "hudbtnFwd", "hudbtnSelectSub");
+			Assert.Equal("1234", aa.instance.ppsubsUnlocked);
+			Assert.Equal(1000, aa.instance.ppsub4_torp1);
 		}
 
 		[Fact]

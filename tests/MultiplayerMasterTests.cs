@@ -176,6 +176,11 @@ namespace Tests
 			Assert.True(p.z > -19f);	// it moved on the master, and the other's copy follows to its last sent place
 			string there = seen.Split('\n').Single(l => l.StartsWith("networkParent at ("));
 			Assert.Equal(p.z, float.Parse(there.Split(',')[2].TrimEnd(')'), System.Globalization.CultureInfo.InvariantCulture), 0.3f);
+			Transform body = GameObject.Find("networkParent").transform;
+			body.rotation = Quaternion.Euler(0f, 90f, 0f);	// turned, it goes along its own forward
+			p = body.position;
+			host.Wait(1f);
+			Assert.True(body.position.x - p.x > 1.5f && Mathf.Abs(body.position.z - p.z) < 0.1f);
 			Play.NoErrors();
 		}
 	}

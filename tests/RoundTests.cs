@@ -203,6 +203,12 @@ namespace Tests
 			Assert.Contains("DamageMan.missilehit from player ID 1 hit target destroyer1", log);
 			Assert.Contains("ShipMan.registerhit from player ID 1 hit ship destroyer1", log);
 			Assert.True(rb.velocity.z < -0.3f, "the blast pushes the sub back: " + rb.velocity);
+			host.Wait(2f);
+			rb.velocity = Vector3.zero;
+			ExplosionMan.instance.makeExplosion("torpedoXaboveWaterTerrain", ship.gameObject, sub.transform.position + new Vector3(0f, 0f, 20f), Quaternion.identity);
+			ExplosionMan.instance.makeExplosion("torpedoXaboveWaterTerrain", ship.gameObject, sub.transform.position + new Vector3(0f, 0f, 200f), Quaternion.identity);
+			host.Wait(0.5f);
+			Assert.True(rb.velocity.z < -0.3f, "a far blast leaves the near one's push as it was: " + rb.velocity);
 
 			ship.health = 100;
 			sub.transform.rotation = Quaternion.identity;
@@ -243,6 +249,7 @@ namespace Tests
 			Assert.False(sub.GetComponent<Collider>().enabled);
 			Assert.False(sub.transform.Find("subModel").gameObject.activeSelf);
 			networkDestroyed wreck = Object.FindObjectOfType<networkDestroyed>();
+			Assert.True(wreck.subShangDestroyed.activeSelf && !wreck.subAkulaDestroyed.activeSelf);	// the wreck of its own sub alone
 			Assert.True(wreck.GetComponent<salvage>().salvagable);
 			Assert.Same(wreck.transform, Camera.main.GetComponent<SmoothFollowCS>().target);
 			Assert.False(GameManager.instance.hudscreenDead.activeSelf);
