@@ -224,6 +224,12 @@ namespace Tests
 			Assert.All(copies, c => Assert.InRange(c.transform.position.x, p1.x + 0.01f, p2.x - 0.01f));
 			host.Wait(3.2f);
 			Assert.All(copies, c => Assert.InRange(c.transform.position.x, p2.x - 0.05f, p2.x + 0.05f));
+			// a reading copy takes every update, even one that comes sooner than sendingTime after the last
+			Serialize(copies[2], new PhotonStream(false, sent[0, 2].ToArray()));
+			host.Wait(1f);
+			Serialize(copies[2], new PhotonStream(false, sent[1, 2].ToArray()));
+			host.Wait(1.1f);
+			Assert.InRange(copies[2].transform.position.x, p2.x - 0.05f, p2.x + 0.05f);
 			Play.NoErrors();
 		}
 
@@ -262,6 +268,18 @@ namespace Tests
 			Assert.False(m.gameObject.activeSelf);
 			Assert.True(Printed("DamageMan.missilehit from patrolSub ID 0 hit target missileTarget with missiletype=shipMissile"));
 			Assert.NotNull(G("torpedoXaboveWaterFire(Clone)"));
+
+			GameObject water = new GameObject("waterVolume") { tag = "water" };	// water in its path explodes it there
+			water.transform.position = new Vector3(0f, 0f, 40f);
+			BoxCollider box = water.AddComponent<BoxCollider>();
+			box.size = new Vector3(20f, 10f, 2f);
+			box.isTrigger = true;
+			m.gameObject.SetActive(true);
+			m.activate(0, "patrolSub", new Vector3(0f, 0f, 20f), Quaternion.identity, 0f, Vector3.zero);
+			host.Wait(3f);
+			Assert.False(m.gameObject.activeSelf);
+			Assert.InRange(G("torpedoXaboveWater(Clone)").transform.position.z, 37f, 41f);
+			Assert.Single(Engine.Lines, l => l.StartsWith("DamageMan.missilehit from patrolSub"));
 			Play.NoErrors();
 		}
 
@@ -301,10 +319,40 @@ namespace Tests
 			Assert.Equal(-0.5f, G("torpedoXaboveWater(Clone)").transform.position.y);
 			xm.makeExplosion("torpedoXbelowWaterTerrain", G("terrain"), player.transform.position + new Vector3(0f, -10f, 0f), Quaternion.identity);
 			Assert.True(G("torpedoXbelowWaterTerrain(Clone)").GetComponentInChildren<ParticleSystem>().isPlaying);
+			// a blast 200 away pushes nothing and leaves the pending push as it was
+			xm.makeExplosion("torpedoXaboveWaterTerrain", G("terrain"), player.transform.position + new Vector3(0f, 0f, 200f), Quaternion.identity);
 			host.Wait(0.15f);
 			Assert.Equal(Vector3.zero, rb.velocity);	// the push comes dist / 50 = 0.2 s later
 			host.Wait(0.1f);
 			Assert.True(rb.velocity.z < -1f);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void AHomingTorpedoTurnsLevelWithoutRollAndWaterInItsPathExplodesIt()
+		{
+			Host host = Round();
+			foreach (networkShip s in Object.FindObjectsOfType<networkShip>()) s.shootEnabled = false;
+			networkShip ship = C<networkShip>("destroyer1");
+			ship.speed = 0f;
+			ship.transform.position = new Vector3(400f, 0f, 320f);	// east of the sub and above it
+			Place(new Vector3(300f, -15f, 300f), Vector3.zero);
+			host.Tap("hudbtnFireLeft");
+			NetworkMissile torpedo = Object.FindObjectsOfType<NetworkMissile>().Single(m => m.isActive);
+			host.Wait(4f);
+			Assert.InRange(torpedo.transform.eulerAngles.y, 85f, 95f);	// turned east, toward it
+			Assert.InRange(Mathf.DeltaAngle(0f, torpedo.transform.eulerAngles.x), -0.5f, 0.5f);	// no pitch
+			Assert.InRange(Mathf.DeltaAngle(0f, torpedo.transform.eulerAngles.z), -0.5f, 0.5f);	// nor roll
+
+			GameObject water = new GameObject("waterVolume") { tag = "water" };	// water ahead explodes it there
+			water.transform.position = torpedo.transform.position + new Vector3(10f, 0f, 0f);
+			BoxCollider box = water.AddComponent<BoxCollider>();
+			box.size = new Vector3(2f, 20f, 20f);
+			box.isTrigger = true;
+			host.Wait(1.5f);
+			Assert.False(torpedo.isActive);
+			Assert.InRange(torpedo.transform.position.y, 1000f, 2000f);	// parked for the pool
+			Assert.InRange(G("torpedoXaboveWater(Clone)").transform.position.x, water.transform.position.x - 2f, water.transform.position.x);
 			Play.NoErrors();
 		}
 	}

@@ -42,12 +42,20 @@ namespace Tests
 			Assert.True(sm.soundSources[1].isPlaying);
 			host.Wait(1f);
 			Assert.InRange(sm.soundSources[0].volume, 0f, 0.05f);
+			Assert.Equal(0.8f, sm.soundSources[1].volume, 3);	// up, though faded out above the water after the spawn
 
 			hudGUI gauges = Object.FindObjectOfType<hudGUI>();
 			Assert.Equal(Mathf.Abs(sub.position.y).ToString("F2"), gauges.textDepth.text);
 			Assert.Equal(Mathf.Abs(gm.depthToBottom).ToString("F2"), gauges.textDepthToBottom.text);
 			Assert.InRange(gm.depthToBottom, sub.position.y + 50f, sub.position.y + 53f);
 			Assert.Equal(Color.green, gauges.textDepthToBottom.color);
+			Input.SetAxis("Dive", 0f);
+			GameObject.Find("terrain").transform.position += Vector3.up * 10f;	// the bottom rises under the sub, moving level
+			sub.GetComponent<Rigidbody>().velocity = new Vector3(3f, 0f, 0f);
+			host.Wait(1f);
+			Assert.InRange(gm.depthToBottom, sub.position.y + 40f, sub.position.y + 43f);
+			Assert.Equal(Mathf.Abs(gm.depthToBottom).ToString("F2"), gauges.textDepthToBottom.text);
+			Input.SetAxis("Dive", -1f);
 			for (int i = 0; i < 30 * 60 && gm.depthToBottom >= 5f; i++) host.Step();
 			host.Wait(0.2f);
 			Assert.Equal(Color.red, gauges.textDepthToBottom.color);
@@ -63,6 +71,9 @@ namespace Tests
 			Assert.False(gm.waterParticles.activeSelf);
 			Assert.False(gm.waterRays.activeSelf);
 			Assert.False(sm.soundSources[4].isPlaying);
+			host.Wait(2f);	// the wind, faded out below, fades in again
+			Assert.True(sm.soundSources[0].isPlaying);
+			Assert.Equal(0.2f, sm.soundSources[0].volume, 3);
 			Play.NoErrors();
 		}
 
@@ -178,6 +189,9 @@ namespace Tests
 			Assert.Equal(sm.transform.position, click.transform.position);
 			host.Wait(0.3f);
 			Assert.Empty(OneShots("buttonClick"));
+			sm.playSound("jump");	// a name with no clip: nothing plays and its object goes
+			host.Step();
+			Assert.DoesNotContain(Engine.Active<AudioSource>(), a => a.name == "TempAudio" && a.clip == null);
 
 			GameObject ship = GameObject.Find("destroyer1");
 			ExplosionMan.instance.makeFire("shipFireMedium", 6f, ship, ship.transform.position);
@@ -188,6 +202,20 @@ namespace Tests
 			Assert.True(fire.isPlaying);
 			host.Wait(4f);
 			Assert.Empty(OneShots("mediumFire"));
+
+			AudioSource salvaging = sm.soundSources[7];
+			Transform sub = GameManager.instance.player.transform;
+			sub.rotation = Quaternion.identity;
+			sub.GetComponent<Rigidbody>().velocity = Vector3.zero;
+			sub.position = new Vector3(250f, 0f, 245f);	// nose against crate1: the salvaging loop fades in
+			host.Wait(1.5f);
+			sub.position = new Vector3(250f, 0f, 200f);	// away: it fades out and stops
+			host.Wait(2.5f);
+			Assert.False(salvaging.isPlaying);
+			sub.position = new Vector3(250f, 0f, 245f);	// back: it fades in again
+			host.Wait(0.3f);
+			Assert.True(salvaging.isPlaying);
+			Assert.InRange(salvaging.volume, 0.1f, 0.5f);
 			Play.NoErrors();
 		}
 	}
