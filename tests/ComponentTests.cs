@@ -1,4 +1,4 @@
-// The reusable components: the floaters, the follow and orbit cameras and the movers, each as the example's scenes hold it
+// The reusable components: the floaters, the follow and orbit cameras, the movers and the radar tile, each as the example's scenes hold it
 // (the round's scene for the sub's stabilizer and the round's camera, else "extra").
 using Example;
 using UnityEngine;
@@ -13,6 +13,7 @@ namespace Tests
 		static object Private(object o, string field) { return o.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o); }
 		static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
 		static float Off(Transform t, Vector3 at) { return Vector3.Angle(t.forward, at - t.position); }
+		static void Wall(Vector3 at) { GameObject w = new GameObject("wall"); w.transform.position = at; w.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f); }
 
 		// ---- floating ----
 
@@ -37,6 +38,16 @@ namespace Tests
 			b.waterDensityMinus(1000f); Assert.Equal(500f, Private(b, "WATER_DENSITY"));
 			host.Wait(2f);
 			Assert.True(T("buoyantCrate").position.y < -0.8f, "a crate denser than the water sinks");
+
+			GameObject small = new GameObject("smallHull");	// a concave mesh body at a quarter scale: all 8 points lie inside
+			small.transform.position = new Vector3(40f, 0f, 0f);
+			small.transform.localScale = new Vector3(0.25f, 0.25f, 0.25f);
+			small.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { -Vector3.one, Vector3.one } };
+			small.AddComponent<Rigidbody>(); small.AddComponent<MeshCollider>();
+			Buoyancy hull = small.AddComponent<Buoyancy>();
+			hull.isConcave = true;
+			host.Step();
+			Assert.Equal(8, ((System.Collections.IList)Private(hull, "voxels")).Count);
 			Play.NoErrors();
 		}
 
@@ -56,6 +67,14 @@ namespace Tests
 			Assert.InRange(mean[0], -0.5f, 0.5f);
 			Assert.InRange(mean[1], -0.2f, 0.2f);
 			Assert.InRange(mean[2], -1.2f, -0.8f);
+
+			GameObject bare = new GameObject("bareRaft");	// a first buoyancy point left empty becomes the body itself
+			bare.AddComponent<Rigidbody>();
+			floater_multipoint fm = bare.AddComponent<floater_multipoint>(); fm.bPoints = new Transform[1];
+			floater_raycast fr = bare.AddComponent<floater_raycast>(); fr.bPoints = new Transform[1];
+			host.Step();
+			Assert.Same(bare.transform, fm.bPoints[0]);
+			Assert.Same(bare.transform, fr.bPoints[0]);
 			Play.NoErrors();
 		}
 
@@ -146,6 +165,40 @@ namespace Tests
 			Assert.Null(G("patrolSub"));
 			Assert.True(Vector3.Distance(T("patrolSubDestroyed(Clone)").position, at) < 0.5f);
 			Play.NoErrors();
+
+			// far from the origin it heads for a point ahead of itself, and with the way ahead and its left blocked it turns to
+			// its open right
+			host = Play.Start("extra");
+			sub = T("patrolSub");
+			sub.position = new Vector3(1000f, -5f, 1000f);
+			host.Step();
+			Assert.True(Flat((Vector3)Private(sub.GetComponent<patrolSub>(), "targetPos"), sub.position) < 450f, "the target lies near the sub");
+			host.Wait(1f);
+			Vector3 right = sub.right;
+			Wall(sub.position + sub.forward * 12f); Wall(sub.position - right * 8f);
+			host.Wait(1.5f);
+			Assert.True(Vector3.Dot(sub.forward, right) > 0.3f, "it turns to its open right");
+
+			// with both sides blocked it turns to the more open one, its left
+			host = Play.Start("extra");
+			host.Wait(1f);
+			sub = T("patrolSub");
+			right = sub.right;
+			Wall(sub.position + sub.forward * 12f); Wall(sub.position - right * 14f); Wall(sub.position + right * 6f);
+			host.Wait(1.5f);
+			Assert.True(Vector3.Dot(sub.forward, right) < -0.3f, "it turns to its more open left");
+
+			// a chased player that is destroyed leaves it roaming
+			host = Play.Start("extra");
+			host.Wait(1f);
+			sub = T("patrolSub");
+			T("localPlayer").position = sub.position + sub.forward * 25f;
+			host.Wait(1f);
+			Assert.Equal("chase", Private(sub.GetComponent<patrolSub>(), "state"));
+			Object.Destroy(G("localPlayer"));
+			host.Wait(1f);
+			Assert.Equal("roam", Private(sub.GetComponent<patrolSub>(), "state"));
+			Play.NoErrors();
 		}
 
 		[Fact]
@@ -186,6 +239,9 @@ namespace Tests
 			Vector3 h = T("homer").position;
 			Assert.Equal(10f - Time.time, new Vector2(h.x, h.y).magnitude, 1);
 			Assert.Equal(25f, Flat(T("placedBuoy").position, T("placeRing").position), 2);
+			host.Wait(9f);
+			h = T("homer").position;
+			Assert.Equal(0f, new Vector2(h.x, h.y).magnitude, 1);	// past ten seconds the radius stays at zero
 			Play.NoErrors();
 		}
 
@@ -212,6 +268,14 @@ namespace Tests
 			Vector3 at = player.position;
 			host.Do("mouse 200 200 down"); host.Do("mouse 200 300 drag"); host.Wait(1f); host.Do("mouse 200 300 up");
 			Assert.Equal(at, player.position);
+			Play.NoErrors();
+
+			host = Play.Start("extra");	// on another platform (before move7's Start) the mouse steers as on windows
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			host.Step();
+			host.Tap("hudbtnModal");
+			host.Do("mouse 200 200 down"); host.Do("mouse 200 300 drag"); host.Wait(1f); host.Do("mouse 200 300 up");
+			Assert.InRange(T("localPlayer").position.z, 3f, 5f);
 			Play.NoErrors();
 		}
 
@@ -270,6 +334,21 @@ namespace Tests
 			Assert.Equal("dead", cargo.state);
 			Assert.Single(Engine.Lines, l => l == "shipcargo die()");
 			Assert.Null(G("cargoLight"));
+			Play.NoErrors();
+		}
+
+		// ---- visuals ----
+
+		[Fact]
+		public void RadarTileTakesEachNewCellFromItsMeshsOwnUVs()
+		{
+			Host host = Play.Start("extra");
+			host.Step();
+			radarUV tile = G("radarTile").GetComponent<radarUV>();
+			tile.setUV(2, 1); tile.setUV(2, 1);	// column 2, row 1 of 2 x 2: the top-right cell, however often asked
+			Vector2[] uv = tile.GetComponent<MeshFilter>().mesh.uv;
+			Assert.Equal(new Vector2(0.5f, 0.5f), uv[0]);
+			Assert.Equal(new Vector2(1f, 1f), uv[2]);
 			Play.NoErrors();
 		}
 	}
