@@ -4,7 +4,6 @@
  */
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class floater_multipoint : MonoBehaviour
@@ -33,16 +32,16 @@ public class floater_multipoint : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		int length = Extensions.get_length(this.bPoints);
+		int length = this.bPoints.Length;
 		for (int i = 0; i < length; i++)
 		{
 			Transform point = this.bPoints[i];
 			// Each point gets a depth-based share of lift; for example, a point 0.5 below
 			// waterLevel, with floatHeight 1 and four points, gives (1 + 0.5) / 4 = 0.375.
-			float buoyancy = (1f - (point.transform.position.y - this.waterLevel) / this.floatHeight) / (float)Extensions.get_length(this.bPoints);
+			float buoyancy = (1f - (point.transform.position.y - this.waterLevel) / this.floatHeight) / this.bPoints.Length;
 			if (buoyancy > 0f)
 			{
-				Vector3 force = -Physics.gravity * (buoyancy - base.GetComponent<Rigidbody>().velocity.y * (this.bounceDamp / (float)Extensions.get_length(this.bPoints) * Time.deltaTime));
+				Vector3 force = -Physics.gravity * (buoyancy - base.GetComponent<Rigidbody>().velocity.y * (this.bounceDamp / this.bPoints.Length * Time.deltaTime));
 				base.GetComponent<Rigidbody>().AddForceAtPosition(force, point.transform.position);
 			}
 		}

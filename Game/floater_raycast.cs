@@ -4,7 +4,6 @@
  */
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class floater_raycast : MonoBehaviour
@@ -36,7 +35,7 @@ public class floater_raycast : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		int length = Extensions.get_length(this.bPoints);
+		int length = this.bPoints.Length;
 		for (int i = 0; i < length; i++)
 		{
 			Transform point = this.bPoints[i];
@@ -51,10 +50,10 @@ public class floater_raycast : MonoBehaviour
 				// earlier point or step.
 				this.waterLevel = raycastHit.point.y;
 			}
-			float buoyancy = (1f - (point.transform.position.y - this.waterLevel) / this.floatHeight) / (float)Extensions.get_length(this.bPoints);
+			float buoyancy = (1f - (point.transform.position.y - this.waterLevel) / this.floatHeight) / this.bPoints.Length;
 			if (buoyancy > 0f)
 			{
-				Vector3 force = -Physics.gravity * (buoyancy - base.GetComponent<Rigidbody>().velocity.y * (this.bounceDamp / (float)Extensions.get_length(this.bPoints) * Time.deltaTime));
+				Vector3 force = -Physics.gravity * (buoyancy - base.GetComponent<Rigidbody>().velocity.y * (this.bounceDamp / this.bPoints.Length * Time.deltaTime));
 				base.GetComponent<Rigidbody>().AddForceAtPosition(force, point.transform.position);
 			}
 		}

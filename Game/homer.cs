@@ -4,7 +4,6 @@
  */
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class homer : MonoBehaviour

@@ -333,11 +333,3 @@ namespace UnityEngine
 
 namespace UnityEngine.UI { internal static class Namespace { } }
 namespace UnityEngine.SceneManagement { internal static class Namespace { } }
-// Stand-in for UnityScript's runtime helpers, which scripts converted from UnityScript call.
-namespace UnityScript.Lang
-{
-	public static class Extensions
-	{
-		public static int get_length(Array array) { return array.Length; }
-	}
-}
