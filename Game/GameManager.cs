@@ -2199,7 +2199,7 @@ public class GameManager : Photon.MonoBehaviour
 			mistFar.GetComponent<Renderer>().material.color = tempColor;
 			
 			Transform wake = player.transform.Find ("subWake/wakeMainIce");
-			((Component)wake).GetComponent<ParticleSystem>().GetComponent<Renderer>().material = iceWakeDay;
+			wake.GetComponent<ParticleSystem>().GetComponent<Renderer>().material = iceWakeDay;
 		}
 		else
 		{
@@ -2215,7 +2215,7 @@ public class GameManager : Photon.MonoBehaviour
 			mistFar.GetComponent<Renderer>().material.color = tempColor;
 			
 			Transform wake = player.transform.Find ("subWake/wakeMainIce");
-			((Component)wake).GetComponent<ParticleSystem>().GetComponent<Renderer>().material = iceWakeNight;
+			wake.GetComponent<ParticleSystem>().GetComponent<Renderer>().material = iceWakeNight;
 		}
 	}
 	

@@ -90,7 +90,7 @@ public class MissileMan : Photon.MonoBehaviour {
 				return m;
 		}
 		
-		GameObject go = Instantiate(torpedo) as GameObject;
+		GameObject go = Instantiate(torpedo);
 		NetworkMissile missile = go.GetComponent<NetworkMissile>();
 		missiles.Add(missile);
 		

@@ -54,8 +54,8 @@ public class NetworkRBplayer : Photon.MonoBehaviour
 		firepos3 = Vector3.zero;
 		
 		sounds = gameObject.GetComponents<AudioSource>();
-		soundIce = (AudioSource)sounds[0];
-		soundFire = (AudioSource)sounds[1];
+		soundIce = sounds[0];
+		soundFire = sounds[1];
 		subModel = transform.Find("subModel").gameObject;
 		subWake = transform.Find("subWake").gameObject;
 		

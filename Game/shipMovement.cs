@@ -28,7 +28,7 @@ public class shipMovement : MonoBehaviour
 	public Transform firePointStern;
 	public float minFireDistance = 30.0f;
 	public float maxAngle = 140; 
-	public float RotationSpeed = (float) 2;
+	public float RotationSpeed = 2f;
 	private float coolDown = 2.0f;
 
 
