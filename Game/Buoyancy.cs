@@ -122,7 +122,7 @@ public class Buoyancy : MonoBehaviour {
 		// has 27 points; with a limit of 16, eleven merges happen.
 		WeldPoints(voxels, voxelsLimit);
 
-		float volumeSubmerged = WATER_DENSITY*Mathf.Abs(Physics.gravity.y)*volume;
+		float archimedesForceMagnitude = WATER_DENSITY*Mathf.Abs(Physics.gravity.y)*volume;
 
 		localArchimedesForce = getArchForce();
 
@@ -139,9 +139,9 @@ public class Buoyancy : MonoBehaviour {
 	/// </summary>
 	Vector3 getArchForce(){
 
-		float volumeSubmerged = WATER_DENSITY*Mathf.Abs(Physics.gravity.y)*volume;
+		float archimedesForceMagnitude = WATER_DENSITY*Mathf.Abs(Physics.gravity.y)*volume;
 		
-		Vector3 localArchimedesForce = new Vector3(0,volumeSubmerged,0)/voxels.Count;
+		Vector3 localArchimedesForce = new Vector3(0,archimedesForceMagnitude,0)/voxels.Count;
 		return localArchimedesForce;
 		
 	}

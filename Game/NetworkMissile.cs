@@ -210,20 +210,20 @@ public class NetworkMissile : MonoBehaviour
 										forceFirstSync = false;
 										sendingTimeCount = Time.time + sendingTime;
 
-												float ddd = 0.0f;
+												float deflection = 0.0f;
 												// Integer Range(0, 100) returns 0 to 99, so 51 to 99
 												// (49 of 100) gives the positive sign and 0 to 50
 												// (51 of 100) the negative.
 												if (UnityEngine.Random.Range (0, 100) > 50)
 												{
-														ddd = randomDeflection;
+														deflection = randomDeflection;
 												}
 												else
 												{ 
-														ddd = -randomDeflection;
+														deflection = -randomDeflection;
 												}
 
-												syncState (name, ddd);
+												syncState (name, deflection);
 										
 
 								}
@@ -303,12 +303,12 @@ public class NetworkMissile : MonoBehaviour
 		/// Passes the missile name and signed deflection to MissileMan.syncHomingMissile; nothing
 		/// is passed once the missile is inactive.
 		/// </summary>
-		void syncState (string thename, float rrr)
+		void syncState (string thename, float deflection)
 		{
 				if (!isActive)
 						return;
 
-				MissileMan.instance.syncHomingMissile (thename, rrr);
+				MissileMan.instance.syncHomingMissile (thename, deflection);
 		}
 		
 		
@@ -342,9 +342,9 @@ public class NetworkMissile : MonoBehaviour
 		/// Offsets add up: calls with 1.5 and then -0.5 leave homingRandomness at 1.0 until reset
 		/// clears it.
 		/// </summary>
-		public void addRandom (float rrr)
+		public void addRandom (float deflection)
 		{
-				homingRandomness = homingRandomness + rrr;
+				homingRandomness = homingRandomness + deflection;
 		}
 		
 		void moveObjectSinking ()

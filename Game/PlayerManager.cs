@@ -856,14 +856,14 @@ public class PlayerManager : Photon.MonoBehaviour
 		{
 			count++;
 			
-			int num2 = 0;
+			int childIndex = 0;
 			
 			
-			num2 = 0;
+			childIndex = 0;
 			foreach (Transform child in hudtextPlayerNames.transform)
 			{
-				num2++;
-				if ( num2 == count)
+				childIndex++;
+				if ( childIndex == count)
 				{
 					if (p.isLocal)
 					{
@@ -879,11 +879,11 @@ public class PlayerManager : Photon.MonoBehaviour
 
 			}
 			
-			num2 = 0;
+			childIndex = 0;
 			foreach (Transform child in hudtextPlayerSubs.transform)
 			{
-				num2++;
-				if ( num2 == count)
+				childIndex++;
+				if ( childIndex == count)
 				{
 					string subno = string.Empty;
 					

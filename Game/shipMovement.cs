@@ -114,14 +114,14 @@ public class shipMovement : MonoBehaviour
 
 		
 		float minDist = Mathf.Infinity;
-		Vector3 position1 = gunBow.transform.position;	
+		Vector3 gunPos = gunBow.transform.position;	
 		
 		foreach (GameObject t in enemies)
 		{
 			// Only objects above a height of -0.1 count, so anything deeper is never chosen.
 			if(t.transform.position.y>-0.1f)
 			{
-				float dist = Vector3.Distance (t.transform.position, position1);
+				float dist = Vector3.Distance (t.transform.position, gunPos);
 				if(dist < minFireDistance)
 				{
 					if(canSeeSub(t))
