@@ -282,7 +282,7 @@ public class NetworkMissile : MonoBehaviour
 								
 								
 								targetRotation = transform.rotation;
-								targetRotation = Quaternion.Euler (0f, targetRotation.eulerAngles.y, targetRotation.eulerAngles.z);
+								targetRotation.x = 0;
 								transform.rotation = targetRotation;
 								
 

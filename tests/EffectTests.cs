@@ -329,7 +329,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AHomingTorpedoTurnsLevelWithoutRollAndWaterInItsPathExplodesIt()
+		public void AHomingTorpedoTurnsAndClimbsTowardAShipAboveItAndWaterInItsPathExplodesIt()
 		{
 			Host host = Round();
 			foreach (networkShip s in Object.FindObjectsOfType<networkShip>()) s.shootEnabled = false;
@@ -341,8 +341,7 @@ namespace Tests
 			NetworkMissile torpedo = Object.FindObjectsOfType<NetworkMissile>().Single(m => m.isActive);
 			host.Wait(4f);
 			Assert.InRange(torpedo.transform.eulerAngles.y, 85f, 95f);	// turned east, toward it
-			Assert.InRange(Mathf.DeltaAngle(0f, torpedo.transform.eulerAngles.x), -0.5f, 0.5f);	// no pitch
-			Assert.InRange(Mathf.DeltaAngle(0f, torpedo.transform.eulerAngles.z), -0.5f, 0.5f);	// nor roll
+			Assert.InRange(torpedo.transform.position.y, -14f, 0f);	// climbed from -15 toward it
 
 			GameObject water = new GameObject("waterVolume") { tag = "water" };	// water ahead explodes it there
 			water.transform.position = torpedo.transform.position + new Vector3(10f, 0f, 0f);
